@@ -1,0 +1,20 @@
+using System.Windows.Threading;
+namespace CommonLib.ExceptionViewer
+{
+    public static class ExceptionHandler
+    {
+        public static bool ShowExceptionMessages = true;
+
+        /// <summary>
+        /// The signature matches Application.DispatcherUnhandledException. Handled is set even when
+        /// no message is shown, so the application keeps running either way.
+        /// </summary>
+        public static void CatchUnhandledExceptions(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            if (ShowExceptionMessages)
+                vmException.ShowException(e.Exception);
+            //при показе сообщения обработка исключения не требуется.
+            e.Handled = true;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using CommonLib.ExceptionViewer;
+using System;
+
+namespace CommonLib
+{
+    /// <summary>
+    /// The dialog opens inside the constructor, before the exception is thrown, so it shows the
+    /// type and any inner exceptions but no trace of its own.
+    /// </summary>
+    public class UnknownException : Exception
+    {
+        public static bool ShowExceptionMessages = true;
+
+        public UnknownException(Exception er)
+            : base(er.Message, er)
+        {
+            if (ShowExceptionMessages) vmException.ShowException(this);
+        }
+
+        public UnknownException(string message, Exception er) : base(message, er)
+        {
+            if (ShowExceptionMessages) vmException.ShowException(this);
+        }
+    }
+
+    /// <summary>
+    /// ShowExceptionMessages here is the static flag inherited from UnknownException. Each
+    /// constructor first runs the base constructor, which checks that same flag.
+    /// </summary>
+    public class SystemException : UnknownException
+    {
+        public SystemException(Exception er) : base(er.Message, er)
+        {
+            ShowExceptionMessages = true;
+            if (ShowExceptionMessages) vmException.ShowException(this);
+        }
+
+        public SystemException(string message, Exception er) : base(message, er)
+        {
+            if (ShowExceptionMessages) vmException.ShowException(this);
+        }
+
+        public SystemException(string message) : base(message, null)
+        {
+            if (ShowExceptionMessages) vmException.ShowException(this);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System.Linq.Expressions;
+using System.Windows;
+using DeviceDriverLib;
+using JalviLia.Client;
+using JalviLia.winapi32;
+using JalviLia.winapi32.Utils.SystemPower;
+using JalviLia.winapi32.Utils.USBIOCTL_INDEX;
+using RotorGene6000.Analysis.Helpers;
+using Utilities.MVVM;
+using Utilities.Settings.New;
+
+namespace RotorGene6000.CalculationSettings
+{
+    public class vmSettings : MultiViewWorkspace<viewSettings>,ICalculationSettings
+    {
+        private CalculationSettings settings = new CalculationSettings(null);
+
+        public string SettingsString
+        {
+            get { return settings.ToString(); }
+            set
+            {
+                // A null string is ignored and the current settings stay. Any other value is
+                // parsed by a new CalculationSettings and assigned through Settings, so
+                // PropertyChanged is raised.
+                if (value != null)
+                {
+                    Settings = new CalculationSettings(value);
+                }
+            }
+        }
+
+        public CalculationSettings Settings
+        {
+            get { return settings; }
+            set
+            {
+                settings = value;
+                OnPropertyChanged(o => o.Settings);
+            }
+        }
+
+    }
+
+
+}
