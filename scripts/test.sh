@@ -1,0 +1,11 @@
+#!/usr/bin/env bash
+# Builds every project of Backend.sln and runs all tests (under Mono for net48).
+# The services the data tests need (MariaDB, the FTP file server) are started first by scripts/services.sh.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+if [ -f scripts/services.sh ]; then
+    bash scripts/services.sh
+fi
+dotnet build Backend.sln -nologo -v q
+dotnet test Backend.sln --no-build -nologo
