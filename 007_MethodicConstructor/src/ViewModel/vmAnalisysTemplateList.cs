@@ -520,7 +520,7 @@ namespace MethodicConstructor.ViewModel
                 // Cleared only after every save has succeeded. After a failure, all pending
                 // templates stay and can be saved again.
                 editedAnalisysTemplates.Clear();
-                OnPropertyChanged(o => o.AnalisysTemplates);
+                OnPropertyChanged<vmAnalisysTemplateList>(o => o.AnalisysTemplates);
             }
             catch (Exception ex)
             {

@@ -26,7 +26,7 @@ namespace MethodicConstructor.ViewModel {
             get { return calculationSettings; }
             set {
                 calculationSettings = value;
-                OnPropertyChanged(o => o.CalculationSettings);
+                OnPropertyChanged<vmChannelSettingsEdit>(o => o.CalculationSettings);
             }
         }
 

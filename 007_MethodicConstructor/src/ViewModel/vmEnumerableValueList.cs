@@ -77,7 +77,7 @@ namespace MethodicConstructor.ViewModel
       set
       {
         enumerableValues = value;
-        OnPropertyChanged(o => o.EnumerableValues);
+        OnPropertyChanged<vmEnumerableValueList>(o => o.EnumerableValues);
       }
     }
 
@@ -194,7 +194,7 @@ namespace MethodicConstructor.ViewModel
         // Clearing the set turns Save off until the next edit.
         this.editedRecords.Clear();
 
-        OnPropertyChanged(o => o.EnumerableValues);
+        OnPropertyChanged<vmEnumerableValueList>(o => o.EnumerableValues);
 
       }
       catch (Exception e)

@@ -51,7 +51,7 @@ namespace MethodicConstructor.ViewModel
                 // TestType changes are watched so fields that only apply to one type can be reset.
                 if (test != null)
                     test.PropertyChanged += test_PropertyChanged;
-                OnPropertyChanged(o => o.Test);
+                OnPropertyChanged<vmTestEdit>(o => o.Test);
             }
         }
 
@@ -74,8 +74,8 @@ namespace MethodicConstructor.ViewModel
                     test.Unit2 = null;
                 }
 
-                OnPropertyChanged(o => o.IsEnum);
-                OnPropertyChanged(o => o.IsNumeric);
+                OnPropertyChanged<vmTestEdit>(o => o.IsEnum);
+                OnPropertyChanged<vmTestEdit>(o => o.IsNumeric);
             }
         }
 

@@ -49,7 +49,7 @@ namespace MethodicCreationLib.ViewModel
                 // The flag must be set before SpecialInitialize, which picks the record filters
                 // from it.
                 this.isInTestingMode = isInTestingMode;
-                OnPropertyChanged(o => o.IsInTestingMode);
+                OnPropertyChanged<vmReagentSeries>(o => o.IsInTestingMode);
                 SpecialInitialize();
             }
             catch (Exception e)
@@ -90,8 +90,8 @@ namespace MethodicCreationLib.ViewModel
                     // Only methodics in Actual or InMarketing status are offered for choosing.
                     methodics = new VirtualizingCollection<Methodic>(new ItemPreFilteredProvider<Methodic>(o => (o.Status == (int)MethodicStatus.Actual) || (o.Status == (int)MethodicStatus.InMarketing)));
                 }
-                OnPropertyChanged(o => o.Records);
-                OnPropertyChanged(o => o.Methodics);
+                OnPropertyChanged<vmReagentSeries>(o => o.Records);
+                OnPropertyChanged<vmReagentSeries>(o => o.Methodics);
             }
             catch (Exception e)
             {

@@ -26,7 +26,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             set
             {
                 recordSrcValues = value;
-                OnPropertyChanged(o => o.RecordSrcValues);
+                OnPropertyChanged<vmMatrixRecord>(o => o.RecordSrcValues);
             }
         }
         public ResultInterpretationMatrixResultValueDescription[] RecordResValues
@@ -35,7 +35,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             set
             {
                 recordResValues = value;
-                OnPropertyChanged(o => o.RecordResValues);
+                OnPropertyChanged<vmMatrixRecord>(o => o.RecordResValues);
             }
         }
         public ResultInterpretationMatrixRecordDescription MatrixRecord { get { return matrixRecord; } }

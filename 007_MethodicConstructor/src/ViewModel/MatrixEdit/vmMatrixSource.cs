@@ -56,9 +56,9 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     matrixSource.DeviceValue = null;
                     matrixSource.Test = (TestDescription)selectedValue;
                 }
-                OnPropertyChanged(o => o.SelectedValue);
+                OnPropertyChanged<vmMatrixSource>(o => o.SelectedValue);
                 // MatrixSource is raised too because its fields change above.
-                OnPropertyChanged(o => o.MatrixSource);
+                OnPropertyChanged<vmMatrixSource>(o => o.MatrixSource);
             }
         }
         public DataAccess.Enums.E_MatrixSourceType SourceType
@@ -127,8 +127,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                         }
                         break;
                 }
-                OnPropertyChanged(o => o.SourceType);
-                OnPropertyChanged(o => o.SourceValues);
+                OnPropertyChanged<vmMatrixSource>(o => o.SourceType);
+                OnPropertyChanged<vmMatrixSource>(o => o.SourceValues);
             }
         }
     }

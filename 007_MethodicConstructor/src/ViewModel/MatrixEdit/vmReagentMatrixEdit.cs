@@ -106,7 +106,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
         public bool IsNeedUpdateStructure
         {
             get { return isNeedUpdateStructure; }
-            protected set { isNeedUpdateStructure = value; OnPropertyChanged(o => o.IsNeedUpdateStructure); }
+            protected set { isNeedUpdateStructure = value; OnPropertyChanged<vmReagentMatrixEdit>(o => o.IsNeedUpdateStructure); }
         }
 
         private ObservableCollection<MatrixBiomaterialTestDescription> biomaterialTestsForChoose;

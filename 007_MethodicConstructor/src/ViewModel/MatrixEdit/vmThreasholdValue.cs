@@ -101,8 +101,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit {
 
                 }
 
-                OnPropertyChanged(o => o.SourceType);
-                OnPropertyChanged(o => o.AvailableValues);
+                OnPropertyChanged<vmThreasholdValue>(o => o.SourceType);
+                OnPropertyChanged<vmThreasholdValue>(o => o.AvailableValues);
 
             }
         }
@@ -166,12 +166,12 @@ namespace MethodicConstructor.ViewModel.MatrixEdit {
                 if (value == true) {
                     if (threasholdValueDescription == null) {
                         threasholdValueDescription = new ThreasholdValueDescription();
-                        OnPropertyChanged(o => o.IsUse);
+                        OnPropertyChanged<vmThreasholdValue>(o => o.IsUse);
                     }
                 } else {
                     if (threasholdValueDescription != null) {
                         threasholdValueDescription = null;
-                        OnPropertyChanged(o => o.IsUse);
+                        OnPropertyChanged<vmThreasholdValue>(o => o.IsUse);
                     }
                 }
             }
