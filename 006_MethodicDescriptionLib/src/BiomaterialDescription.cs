@@ -1,4 +1,3 @@
-using DeviceDriverLib.Devices;
 using MethodicDescriptionLib.Enums;
 
 namespace MethodicDescriptionLib

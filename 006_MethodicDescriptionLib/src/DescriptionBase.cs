@@ -7,7 +7,7 @@ namespace MethodicDescriptionLib
     /// </summary>
     public class DescriptionBase : INotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler? PropertyChanged;
+        public event PropertyChangedEventHandler PropertyChanged;
 
         private bool isChanged = false;
         public bool IsChanged { get { return isChanged; } }

@@ -9,7 +9,7 @@ namespace MethodicDescriptionLib
     /// </summary>
     public class E_MethodicStatusTypeConverter : TypeConverter
     {
-        public override object? ConvertFrom(ITypeDescriptorContext? context, System.Globalization.CultureInfo? culture, object? value)
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
             // Strings are matched against enum member names, not against the display texts
             // ConvertTo returns, so a display text read back becomes Draft.
@@ -57,7 +57,7 @@ namespace MethodicDescriptionLib
         /// Only a string destination gets a display text; for any other destination, including int,
         /// the value comes back as E_MethodicStatus.
         /// </summary>
-        public override object? ConvertTo(ITypeDescriptorContext? context, System.Globalization.CultureInfo? culture, object? value, Type? destinationType)
+        public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             if (destinationType == typeof(string))
             {
@@ -106,11 +106,11 @@ namespace MethodicDescriptionLib
             }
             return (E_MethodicStatus)value;
         }
-        public override bool CanConvertFrom(ITypeDescriptorContext? context, Type sourceType)
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
             return sourceType == typeof(string) || sourceType == typeof(int);
         }
-        public override bool CanConvertTo(ITypeDescriptorContext? context, Type? destinationType)
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
             return destinationType == typeof(string) || destinationType == typeof(int);
         }

@@ -58,7 +58,7 @@ namespace MethodicDescriptionLib
         /// Replacing the collection marks this object changed; items added later are tracked by the
         /// collection itself.
         /// </summary>
-        private ObservableChangesControlCollection<FilterFunctionParameterDescription> parameters=new();
+        private ObservableChangesControlCollection<FilterFunctionParameterDescription> parameters=new ObservableChangesControlCollection<FilterFunctionParameterDescription>();
         public ObservableChangesControlCollection<FilterFunctionParameterDescription> Parameters
         {
             get { return parameters; }

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using Utilities.Errors;
 
 namespace MethodicDescriptionLib
 {

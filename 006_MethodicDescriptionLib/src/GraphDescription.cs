@@ -1,4 +1,3 @@
-using Utilities.Errors;
 using Utilities.SpecialCollections;
 
 namespace MethodicDescriptionLib

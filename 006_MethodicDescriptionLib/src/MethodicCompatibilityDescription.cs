@@ -3,7 +3,6 @@ using System;
 using DeviceManager;
 using DeviceDriverLib;
 using System.Xml.Serialization;
-using Utilities.Errors;
 
 namespace MethodicDescriptionLib
 {

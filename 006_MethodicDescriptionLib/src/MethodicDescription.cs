@@ -81,15 +81,15 @@ namespace MethodicDescriptionLib
         /// Referenced single descriptions keep their own change flags; ResetToNonChanged does not
         /// clear them.
         /// </summary>
-        private MethodicCompatibilityDescription? methodicCmptGroup;
-        public MethodicCompatibilityDescription? MethodicCmptGroup
+        private MethodicCompatibilityDescription methodicCmptGroup;
+        public MethodicCompatibilityDescription MethodicCmptGroup
         {
             get { return methodicCmptGroup; }
             set { methodicCmptGroup = value; NotifyPropertyChanged(nameof(MethodicCmptGroup)); }
         }
 
-        private MethodicGroupDescription? methodicGroup;
-        public MethodicGroupDescription? MethodicGroup
+        private MethodicGroupDescription methodicGroup;
+        public MethodicGroupDescription MethodicGroup
         {
             get { return methodicGroup; }
             set { methodicGroup = value; NotifyPropertyChanged(nameof(MethodicGroup)); }
@@ -99,7 +99,7 @@ namespace MethodicDescriptionLib
         /// Not written to XML; only BiomaterialIds is saved, so after loading this collection is
         /// empty until filled from the ids.
         /// </summary>
-        private ObservableChangesControlCollection<BiomaterialDescription> biomaterials = new();
+        private ObservableChangesControlCollection<BiomaterialDescription> biomaterials = new ObservableChangesControlCollection<BiomaterialDescription>();
         [XmlIgnore]
         public ObservableChangesControlCollection<BiomaterialDescription> Biomaterials
         {
@@ -111,27 +111,27 @@ namespace MethodicDescriptionLib
         /// Persisted form of the biomaterial list; this is the biomaterial collection
         /// ResetToNonChanged clears.
         /// </summary>
-        private ObservableChangesControlCollection<long> biomaterialIds = new();
+        private ObservableChangesControlCollection<long> biomaterialIds = new ObservableChangesControlCollection<long>();
         public ObservableChangesControlCollection<long> BiomaterialIds
         {
             get { return biomaterialIds; }
             set { biomaterialIds = value; NotifyPropertyChanged(nameof(BiomaterialIds)); }
         }
-        private ObservableChangesControlCollection<ReactionMixDescription> reactionMixes = new();
+        private ObservableChangesControlCollection<ReactionMixDescription> reactionMixes = new ObservableChangesControlCollection<ReactionMixDescription>();
         public ObservableChangesControlCollection<ReactionMixDescription> ReactionMixes
         {
             get { return reactionMixes; }
             set { reactionMixes = value; NotifyPropertyChanged(nameof(ReactionMixes)); }
         }
 
-        private ObservableChangesControlCollection<ConfigurableParameterDescription> configurableParameters = new();
+        private ObservableChangesControlCollection<ConfigurableParameterDescription> configurableParameters = new ObservableChangesControlCollection<ConfigurableParameterDescription>();
         public ObservableChangesControlCollection<ConfigurableParameterDescription> ConfigurableParameters
         {
             get { return configurableParameters; }
             set { configurableParameters = value; NotifyPropertyChanged(nameof(ConfigurableParameters)); }
         }
 
-        private ObservableChangesControlCollection<ReagentDescription> reagents = new();
+        private ObservableChangesControlCollection<ReagentDescription> reagents = new ObservableChangesControlCollection<ReagentDescription>();
         public ObservableChangesControlCollection<ReagentDescription> Reagents
         {
             get { return reagents; }
@@ -139,22 +139,22 @@ namespace MethodicDescriptionLib
         }
 
 
-        private ObservableChangesControlCollection<TestDescription> tests = new();
+        private ObservableChangesControlCollection<TestDescription> tests = new ObservableChangesControlCollection<TestDescription>();
         public ObservableChangesControlCollection<TestDescription> Tests
         {
             get { return tests; }
             set { tests = value; NotifyPropertyChanged(nameof(Tests)); }
         }
 
-        private ObservableChangesControlCollection<ResultInterpretationMatrixDescription> matrixes = new();
+        private ObservableChangesControlCollection<ResultInterpretationMatrixDescription> matrixes = new ObservableChangesControlCollection<ResultInterpretationMatrixDescription>();
         public ObservableChangesControlCollection<ResultInterpretationMatrixDescription> Matrixes
         {
             get { return matrixes; }
             set { matrixes = value; NotifyPropertyChanged(nameof(Matrixes)); }
         }
 
-        private ResultCalculationFunctionDescription? resultCalculationFunction;
-        public ResultCalculationFunctionDescription? ResultCalculationFunction
+        private ResultCalculationFunctionDescription resultCalculationFunction;
+        public ResultCalculationFunctionDescription ResultCalculationFunction
         {
             get { return resultCalculationFunction; }
             set { resultCalculationFunction = value; NotifyPropertyChanged(nameof(ResultCalculationFunction)); }
@@ -170,21 +170,21 @@ namespace MethodicDescriptionLib
             set { idFilterFunction = value; NotifyPropertyChanged(nameof(IdFilterFunction)); }
         }
 
-        private ObservableChangesControlCollection<GraphDescription> graphs = new();
+        private ObservableChangesControlCollection<GraphDescription> graphs = new ObservableChangesControlCollection<GraphDescription>();
         public ObservableChangesControlCollection<GraphDescription> Graphs
         {
             get { return graphs; }
             set { graphs = value; NotifyPropertyChanged(nameof(Graphs)); }
         }
 
-        private ObservableChangesControlCollection<ChannelSettingsDescription> channelsSettings = new();
+        private ObservableChangesControlCollection<ChannelSettingsDescription> channelsSettings = new ObservableChangesControlCollection<ChannelSettingsDescription>();
         public ObservableChangesControlCollection<ChannelSettingsDescription> ChannelsSettings
         {
             get { return channelsSettings; }
             set { channelsSettings = value; NotifyPropertyChanged(nameof(ChannelsSettings)); }
         }
 
-        private ObservableChangesControlCollection<FilterFunctionParameterValueDescription> filterFunctionParameterValues = new();
+        private ObservableChangesControlCollection<FilterFunctionParameterValueDescription> filterFunctionParameterValues = new ObservableChangesControlCollection<FilterFunctionParameterValueDescription>();
         public ObservableChangesControlCollection<FilterFunctionParameterValueDescription> FilterFunctionParameterValues
         {
             get { return filterFunctionParameterValues; }

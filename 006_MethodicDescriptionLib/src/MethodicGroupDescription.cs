@@ -18,9 +18,7 @@ namespace MethodicDescriptionLib
             set
             {
                 id = value;
-                // Setting Id raises a notification for "ValueType" rather than "Id", so bindings
-                // to Id are not refreshed.
-                NotifyPropertyChanged("ValueType");
+                NotifyPropertyChanged("Id");
             }
         }
 

@@ -54,15 +54,14 @@ namespace MethodicDescriptionLib
         }
 
         /// <summary>
-        /// Reads a single MethodicDescription, not a MethodicPackage, so a file written by ExportTo
-        /// has a different root type.
+        /// Reads a package written by ExportTo.
         /// </summary>
-        static public MethodicDescription LoadFrom(string filePath)
+        static public MethodicPackage LoadFrom(string filePath)
         {
-            XmlSerializer xmlSerializer = new XmlSerializer(typeof(MethodicDescription));
+            XmlSerializer xmlSerializer = new XmlSerializer(typeof(MethodicPackage));
             using (FileStream stream = new FileStream(filePath, FileMode.Open))
             {
-                return (MethodicDescription)xmlSerializer.Deserialize(stream);
+                return (MethodicPackage)xmlSerializer.Deserialize(stream);
             }
         }
 

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Utilities.Errors;
 using Utilities.SpecialCollections;
 
 namespace MethodicDescriptionLib

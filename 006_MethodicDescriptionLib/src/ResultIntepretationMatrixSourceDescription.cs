@@ -14,17 +14,17 @@ namespace MethodicDescriptionLib
         /// <summary>
         /// Stored name of the device value; it is what survives XML, since DeviceValue is ignored.
         /// </summary>
-        private string? deviceResultName = null;
-        public string? DeviceResultName
+        private string deviceResultName = null;
+        public string DeviceResultName
         {
             get { return deviceResultName; }
             set { deviceResultName = value; NotifyPropertyChanged(nameof(DeviceResultName)); }
         }
 
 
-        private DeviceDriverLib.DeviceMeasuredValueDescription? deviceValue = null;
+        private DeviceDriverLib.DeviceMeasuredValueDescription deviceValue = null;
         [XmlIgnore]
-        public DeviceDriverLib.DeviceMeasuredValueDescription? DeviceValue
+        public DeviceDriverLib.DeviceMeasuredValueDescription DeviceValue
         {
             get { return deviceValue; }
             // Assigning the same reference does nothing and leaves IsChanged untouched.
@@ -57,12 +57,12 @@ namespace MethodicDescriptionLib
         }
 
 
-        private TestDescription? test = null;
+        private TestDescription test = null;
         /// <summary>
         /// Not saved: after loading only IdTest is restored and Test stays null until assigned.
         /// </summary>
         [XmlIgnore]
-        public TestDescription? Test
+        public TestDescription Test
         {
             get { return test; }
             set
@@ -94,12 +94,12 @@ namespace MethodicDescriptionLib
         }
 
 
-        private ResultCalculationFunctionResultDescription? resultFunctionParameter = null;
+        private ResultCalculationFunctionResultDescription resultFunctionParameter = null;
         /// <summary>
         /// Not saved: after loading only the id is restored and this reference stays null.
         /// </summary>
         [XmlIgnore]
-        public ResultCalculationFunctionResultDescription? ResultFunctionParameter
+        public ResultCalculationFunctionResultDescription ResultFunctionParameter
         {
             get { return resultFunctionParameter; }
             set

@@ -1,5 +1,4 @@
 using Utilities.SpecialCollections;
-using Utilities.Extensions;
 
 namespace MethodicDescriptionLib
 {

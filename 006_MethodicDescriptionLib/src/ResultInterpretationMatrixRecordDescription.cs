@@ -1,6 +1,4 @@
-using Utilities.Errors;
 using Utilities.SpecialCollections;
-using Utilities.Extensions;
 
 namespace MethodicDescriptionLib
 {

@@ -1,7 +1,5 @@
 using DeviceDriverLib;
 using Utilities.SpecialCollections;
-using Utilities.Extensions;
-using Utilities.Errors;
 
 namespace MethodicDescriptionLib
 {

@@ -13,12 +13,12 @@ namespace MethodicDescriptionLib.Enums
         /// Enum.Parse is case-sensitive, also accepts numeric strings, and throws on null or
         /// unknown names.
         /// </summary>
-        public override object? ConvertFrom(ITypeDescriptorContext? context, System.Globalization.CultureInfo? culture, object? value) 
+        public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value) 
         {
        
             return Enum.Parse(typeof(T), (string)value);
         }
-        public override bool CanConvertFrom(ITypeDescriptorContext? context, Type sourceType)
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
             return sourceType == typeof(string);
         }
@@ -26,7 +26,7 @@ namespace MethodicDescriptionLib.Enums
         /// ConvertTo is not overridden, so the base TypeConverter turns the value into text with
         /// ToString.
         /// </summary>
-        public override bool CanConvertTo(ITypeDescriptorContext? context, Type? destinationType)
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
             return destinationType == typeof(string);
         }

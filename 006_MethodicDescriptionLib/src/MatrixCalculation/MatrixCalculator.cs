@@ -68,8 +68,8 @@ namespace MethodicDescriptionLib.MatrixCalculation
             private Calculation parent;
             /// <summary>
             /// These ids are the tests produced by the result calculation function. Their matrices
-            /// are never evaluated from Calculate, and their results are the only ones a clause
-            /// column may read back as a source.
+            /// are never evaluated from Calculate; their results, and those of the matrices in this
+            /// group, are the ones a clause column may read back as a source.
             /// </summary>
             private Set<long> calculatedTestIds=new Set<long>();
             private Dictionary<long, MatrixCalculation> matrixCalculations = new Dictionary<long, MatrixCalculation>();
@@ -274,9 +274,8 @@ namespace MethodicDescriptionLib.MatrixCalculation
                             {
                                 foreach (SampleCalculation sampleCalculation in this.samples)
                                 {
-                                    // Indexing by matrixId requires that an entry for this matrix
-                                    // already exists in the sample. Only the device value branch
-                                    // of CalculateMatrix creates that entry.
+                                    // CalculateMatrix creates the entry for this matrix in every
+                                    // sample before the columns are filled.
                                     FillCalcFunctionParameterForMixAndPoint(sampleCalculation.MatrixSourceValues[matrixId], clauseColumn, 
                                         getAdditionalResultsContextDelegate(parent.ResultContextFromFunction, sampleCalculation.EndResult),
                                         negativeThreasholdValue, positiveThreasholdValue);
@@ -383,7 +382,7 @@ namespace MethodicDescriptionLib.MatrixCalculation
                 {
                     switch (clauseColumn.MatrixSource.Test.TestType)
                     {
-                        case E_ValueType.DoubleType:
+                        case E_ValueType.Numeric:
                             DigitalTestResult dblTestResult = endResult.TestResults[clauseColumn.MatrixSource.Test.Designation] as DigitalTestResult;
 
                             if (dblTestResult != null)
@@ -393,11 +392,11 @@ namespace MethodicDescriptionLib.MatrixCalculation
 
                             break;
 
-                        case E_ValueType.StringType:
+                        case E_ValueType.String:
                             //Not used.
                             break;
 
-                        case E_ValueType.EnumType:
+                        case E_ValueType.Enum:
                             if (enumValues != null)
                             {
                                 EnumTestResult enumTestResult = endResult.TestResults[clauseColumn.MatrixSource.Test.Designation] as EnumTestResult;
@@ -435,11 +434,11 @@ namespace MethodicDescriptionLib.MatrixCalculation
                         switch (resultValue.MatrixResultColumn.Test.TestType)
                         {
                             // Double result columns are not written by matrices.
-                            case E_ValueType.DoubleType:
+                            case E_ValueType.Numeric:
 
                                 break;
 
-                            case E_ValueType.StringType:
+                            case E_ValueType.String:
                                 StringTestResult strTestResult = null;
                                 if (sampleCalculation.EndResult.TestResults.ContainsKey(resultValue.MatrixResultColumn.Test.Designation))
                                 {
@@ -461,7 +460,7 @@ namespace MethodicDescriptionLib.MatrixCalculation
                                 }
                                 break;
 
-                            case E_ValueType.EnumType:
+                            case E_ValueType.Enum:
                                 EnumTestResult enumTestResult = null;
                                 if (sampleCalculation.EndResult.TestResults.ContainsKey(resultValue.MatrixResultColumn.Test.Designation))
                                 {
@@ -499,6 +498,9 @@ namespace MethodicDescriptionLib.MatrixCalculation
                 double? negativeThreasholdValue = null;
                 double? positiveThreasholdValue = null;
 
+                foreach (SampleCalculation sampleCalculation in this.samples)
+                    sampleCalculation.MatrixSourceValues[matrixCalculation.Matrix.Id] = new Dictionary<long, string>();
+
                 foreach (ResultInterpretationMatrixClauseColumnDescription clauseColumn in matrixCalculation.Matrix.ClauseColumns)
                 {
                     positiveThreasholdValue = GetThreasholdValue(clauseColumn.PositiveThreasholdValue);
@@ -516,8 +518,8 @@ namespace MethodicDescriptionLib.MatrixCalculation
                             }
                             else
                             {
-                                // The per-matrix value map is created lazily here, on the first
-                                // device-value column.
+                                // The per-matrix value map is created at the start of
+                                // CalculateMatrix; this only guards the lookup.
                                 sourceValues = new Dictionary<long, string>();
                                 sampleCalculation.MatrixSourceValues.Add(matrixCalculation.Matrix.Id, sourceValues);
                             }
@@ -560,12 +562,12 @@ namespace MethodicDescriptionLib.MatrixCalculation
                             }
                         }
 
-                        // Test results are read only for tests from the result calculation
-                        // function.
-                        if (calculatedTestIds.Contains(clauseColumn.MatrixSource.Test.Id))
+                        // Test results are read for tests from the result calculation
+                        // function and for tests of the matrices evaluated above.
+                        if (calculatedTestIds.Contains(clauseColumn.MatrixSource.Test.Id) || matrixCalculations.ContainsKey(clauseColumn.MatrixSource.Test.Id))
                         {
                             Dictionary<string, EnumerableValueDescription> enumValues = null;
-                            if (clauseColumn.MatrixSource.Test.TestType == E_ValueType.EnumType)
+                            if (clauseColumn.MatrixSource.Test.TestType == E_ValueType.Enum)
                             {
                                 // Maps each designation to its available value so that enum
                                 // results can be turned into clause strings. A duplicate
@@ -663,7 +665,7 @@ namespace MethodicDescriptionLib.MatrixCalculation
                 // sample, and one per reagent key.
                 if (resultContextFromFunction == null)
                 {
-                    resultContextFromFunction=new ResultContext();
+                    this.resultContextFromFunction = resultContextFromFunction = new ResultContext();
 
                     foreach (MeasureContext measureContext in filteredMeasuredValues.Samples)
                     {

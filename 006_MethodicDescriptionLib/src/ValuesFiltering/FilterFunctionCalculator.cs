@@ -10,7 +10,7 @@ namespace MethodicDescriptionLib.ValuesFiltering
         /// Builds a new run from processed points passed through the filter; returns null if any
         /// argument is null.
         /// </summary>
-        public static RunInfo? FilterValues(IFilterFunction filterFunction, RunInfo srcRun, RunInfo processedRun, Dictionary<string,double> parameterValues) 
+        public static RunInfo FilterValues(IFilterFunction filterFunction, RunInfo srcRun, RunInfo processedRun, Dictionary<string,double> parameterValues) 
         {            
                 if (filterFunction != null && processedRun != null && srcRun != null && parameterValues != null)
                 {
@@ -27,7 +27,7 @@ namespace MethodicDescriptionLib.ValuesFiltering
                     // processed points give 8 filtered points.
                     while (srcCurs.MoveNext() && filteredCurs.MoveNext())
                     {
-                        PointInfo? filtered = new PointInfo();
+                        PointInfo filtered = new PointInfo();
                         // Source results go first and processed results second, matching the
                         // CheckValue parameter order.
                         filtered.PointResults = filterFunction.CheckValue(srcCurs.Current.PointResults, filteredCurs.Current.PointResults, parameterValues);

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MethodicDescriptionLib.Enums;
+using MethodicDescriptionLib.Publication;
+using Xunit;
+
+namespace MethodicDescriptionLib.Tests
+{
+    public class BarcodeTests
+    {
+        [Fact]
+        public void BarcodeConfiguration_BuildsBarcodesThatReadBack()
+        {
+            var values = new List<BarcodeValue>
+            {
+                new BarcodeValue(42L, BarcodeValueSystemType.MethodicId),
+                new BarcodeValue(2.5),
+                new BarcodeValue(new DateTime(2027, 3, 31)),
+                new BarcodeValue("AB12")
+            };
+            List<string> barcodes = new BarcodeConfiguration { BarcodeSize = 13 }.GenerateBarcodesAlt(values).ToList();
+
+            Assert.All(barcodes, b => Assert.Equal(13, b.Length));
+            BarcodeValue[] read = BarcodeConfiguration.GetValues(barcodes.AsEnumerable().Reverse(), 1);
+            Assert.Equal(42L, read[0].Value);
+            Assert.Equal(2.5, (double)read[1].Value, 9);
+            Assert.Equal(new DateTime(2027, 3, 31), read[2].Value);
+            Assert.Equal("AB12", ((string)read[3].Value).TrimEnd());
+
+            values.RemoveAt(3);
+            Assert.Throws<ArgumentException>(() => new BarcodeConfiguration().GenerateBarcodesAlt(values, 13).ToList());
+        }
+
+        [Fact]
+        public void Code128_EncodesDigitsInSubsetCWithChecksum()
+        {
+            // Start C, FNC1, 12, 34, 56, 78, checksum (105+102+2*12+3*34+4*56+5*78) % 103 = 20, Stop
+            Assert.Equal(new[] { 210, 207, 44, 66, 88, 110, 52, 211 }, Code128.Encode("12345678").Select(c => (int)c));
+            Assert.Throws<ArgumentException>(() => Code128.Encode(""));
+        }
+    }
+}
