@@ -71,12 +71,12 @@ namespace RotorGene6000
 			channels.Add("Crimson");
 			channels.Add("Blue");
 			measuredValuesForPoint.Add(new DeviceMeasuredValueDescription(RGValue_Ct, RGValue_Ct,
-																		  E_ValueType.Float, E_ValueDimension.Single,
+																		  E_ValueType.Numeric, E_ValueDimension.SingleValue,
 																		  true, true));
 			measuredValuesForPoint.Add(new DeviceMeasuredValueDescription("Набор замеров флуоресценции",
 																		  RGValue_FluorescenceValues,
-																		  E_ValueType.Float,
-																		  E_ValueDimension.Multy, true, true));
+																		  E_ValueType.Numeric,
+																		  E_ValueDimension.Array, true, true));
 		}
 
 		#endregion
@@ -501,16 +501,16 @@ namespace RotorGene6000
 				if (RotorGene6000LowerDriver.IsVirtualMode)
 				{
 					// pathToResults must contain a backslash; results.rex in that folder is copied
-					// over the target, and a failure here reports Cancel.
+					// over the target, and a failure here reports Error.
 					File.Copy(Path.Combine(pathToResults.Remove(pathToResults.LastIndexOf("\\")), "results.rex"),
 					          pathToResults, true);
 				}
 
-				RaiseRunFinished(info, DeviceResultStatus.Success);
+				RaiseRunFinished(info, DeviceResultStatus.Completed);
 			}
 			catch (Exception)
 			{
-				RaiseRunFinished(info, DeviceResultStatus.Cancel);
+				RaiseRunFinished(info, DeviceResultStatus.Error);
 			}
 			// Always true; success or cancellation is reported through RaiseRunFinished.
 			return true;

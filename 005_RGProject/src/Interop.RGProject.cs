@@ -179,7 +179,6 @@ namespace RGProject
 
         public void Dispose()
         {
-            this.Finalize();
             System.GC.SuppressFinalize(this);
         }
     }

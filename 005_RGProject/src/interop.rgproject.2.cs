@@ -5,6 +5,7 @@ namespace RGProject
     using System;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
+    using TalriTixLibrary = FarEdgeLibrary;
     
     /// <summary>
     /// ComImport means this class has no managed body. Every extern member runs in the registered

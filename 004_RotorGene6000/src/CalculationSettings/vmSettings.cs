@@ -1,13 +1,7 @@
 using System.Linq.Expressions;
 using System.Windows;
 using DeviceDriverLib;
-using JalviLia.Client;
-using JalviLia.winapi32;
-using JalviLia.winapi32.Utils.SystemPower;
-using JalviLia.winapi32.Utils.USBIOCTL_INDEX;
-using RotorGene6000.Analysis.Helpers;
 using Utilities.MVVM;
-using Utilities.Settings.New;
 
 namespace RotorGene6000.CalculationSettings
 {
@@ -36,7 +30,7 @@ namespace RotorGene6000.CalculationSettings
             set
             {
                 settings = value;
-                OnPropertyChanged(o => o.Settings);
+                OnPropertyChanged<vmSettings>(o => o.Settings);
             }
         }
 

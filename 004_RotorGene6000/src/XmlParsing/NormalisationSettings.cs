@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Xml.Linq;
 using Utilities.MVVM;
-using Utilities.Settings.New;
 using Utilities.XmlParsing;
 
 namespace RotorGene6000.XmlParsing
