@@ -4,7 +4,6 @@ using System.Data;
 using SubSonic.Schema;
 using SubSonic.DataProviders;
 using SubSonic.Linq.Structure;
-using SubSonic.SqlGeneration.Schema;
 
 namespace DataAccess.Entities{
 /// <summary>

@@ -14,7 +14,6 @@ namespace DataAccess.Entities {
     using SubSonic.Query;
     using SubSonic;
     using SubSonic.Schema;
-    using SubSonic.Utilities;
     using SubSonic.Repository;
     /// <summary>
     /// Table: EnumerableValue

@@ -9,7 +9,6 @@ namespace DataAccess.Entities {
     using SubSonic.Extensions;
     using SubSonic.Query;
     using System.ComponentModel;
-    using SubSonic.SqlGeneration.Schema;
     using System.Data;
     using System.Data.Common;
     using SubSonic.Repository;

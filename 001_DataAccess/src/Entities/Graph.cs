@@ -8,6 +8,7 @@ using System.Data;
 using System.Collections;
 using SubSonic;
 using SubSonic.Repository;
+using SubSonic.Extensions;
 using System.Data.SqlClient;
 using System.Data.Common; 
 using DataAccess.Entities;

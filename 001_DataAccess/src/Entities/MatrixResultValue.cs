@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using SubSonic.ActiveQuery;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;

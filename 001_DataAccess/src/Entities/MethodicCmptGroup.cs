@@ -38,10 +38,10 @@ namespace DataAccess.Entities{
         private bool isNew;
         private bool isLoaded;
         private List<IColumn> dirtyColumns;
-        private readonly DataAccess.MethodicConstructorDB db;
+        private readonly MethodicConstructorDB db;
         private static void SetTestRepo() {
             // It is created only on the first call. Later calls keep the rows already stored.
-            testRepo = testRepo ?? new TestRepository<MethodicCmptGroup>(new DataAccess.MethodicConstructorDB());
+            testRepo = testRepo ?? new TestRepository<MethodicCmptGroup>(new MethodicConstructorDB());
         }
         public static void ResetTestRepo() {
             testRepo = null;
@@ -100,7 +100,7 @@ namespace DataAccess.Entities{
         }
         // public implementation
         public MethodicCmptGroup(string connectionString, string providerName) {
-            db = new DataAccess.MethodicConstructorDB(connectionString, providerName);
+            db = new MethodicConstructorDB(connectionString, providerName);
             Init();
         }
         // common initialization
@@ -122,7 +122,7 @@ namespace DataAccess.Entities{
             isNew = true;
         }
         public MethodicCmptGroup() {
-            db = new DataAccess.MethodicConstructorDB();
+            db = new MethodicConstructorDB();
             Init();
         }
         public IList<IColumn> Columns {

@@ -7,6 +7,7 @@ using System.Linq.Expressions;
 using SubSonic.Linq.Structure;
 using SubSonic.DataProviders;
 using SubSonic.Query;
+using Constraint = SubSonic.Query.Constraint;
 using SubSonic.Schema;
 using SubSonic.Repository;
 using SubSonic.Extensions;

@@ -64,12 +64,6 @@ namespace DataAccess.Managers {
           .From<MatrixSource>()
           .Where<MatrixRecord>(o => o.IdMatrix == idMatrix))
         .Execute();
-      new Delete<MatrixClauseColumnThreasholdValue>(prov)
-        .Where(MatrixClauseColumnThreasholdValueTable.IdColumn)
-        .In(new Select(prov, MatrixSourceTable.IdColumn)
-          .From<MatrixSource>()
-          .Where<MatrixRecord>(o => o.IdMatrix == idMatrix))
-        .Execute();
       // Runs only when the list is non-empty, because an IN with no values would not produce a
       // valid query.
       if (idNegativeThreasholdValues.Count > 0) new Delete<MatrixClauseColumnThreasholdValue>(prov)

@@ -15,6 +15,7 @@ using DataAccess.Entities;
 using SubSonic.DataProviders;
 using SubSonic.Extensions;
 using SubSonic.Query;
+using Constraint = SubSonic.Query.Constraint;
 using SubSonic.Repository;
 using SubSonic.Schema;
 using Utilities.DataVirtualization;
@@ -390,7 +391,7 @@ namespace DataAccess.Providers
 
             // Lookup goes through a fresh provider, not the instance field.
             return new Select(new MethodicConstructorDB().Provider).From<T>().
-                Where(o => o.Equals(item)).ExecuteSingle<T>() != null;
+                Where<T>(o => o.Equals(item)).ExecuteSingle<T>() != null;
         }
 
         /// <summary>

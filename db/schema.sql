@@ -1,0 +1,358 @@
+-- Schema of the methodic database (MC_DB) for MariaDB/MySQL: one table per *Table class of
+-- 001_DataAccess/src/Entities, with the column names of the generated code and the SQL types of
+-- the entities' properties. Keys: Id BIGINT AUTO_INCREMENT (UserMethodicGroups: IdUser, IdMethodicGroup).
+-- Safe to run again: nothing that exists is dropped.
+
+CREATE DATABASE IF NOT EXISTS `MC_DB` CHARACTER SET utf8mb4 COLLATE utf8mb4_general_ci;
+USE `MC_DB`;
+
+CREATE TABLE IF NOT EXISTS `AnalisysTemplate` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NOT NULL,
+  `DeviceModelName` VARCHAR(255) NOT NULL,
+  `IdResource` BIGINT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Biomaterial` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `SystemType` INT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ChannelSettings` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `ChannelName` VARCHAR(255) NOT NULL,
+  `CalculationSettings` TEXT NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Channel` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NOT NULL,
+  `IdReactionMix` BIGINT NOT NULL,
+  `CalibrationPriority` INT NOT NULL,
+  `IsVKO` INT NOT NULL,
+  `ChannelBinding` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ConfigurableParameter` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Type` INT NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `IsSerieValue` INT NOT NULL,
+  `Value` VARCHAR(255) NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `EnumerableValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Value1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Value2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `FilterFunctionParameter` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `IdFilterFunction` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `FilterFunctionParameterValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdFilterFunctionParameter` BIGINT NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `Value` DOUBLE NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `FilterFunction` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NOT NULL,
+  `IdResource` BIGINT NULL,
+  `DeviceModelName` VARCHAR(255) NOT NULL,
+  `Description` VARCHAR(1000) NULL,
+  `ExePath` VARCHAR(1000) NULL,
+  `ClassPath` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `GraphComponent` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Color` VARCHAR(255) NOT NULL,
+  `Type` INT NOT NULL,
+  `IdGraph` BIGINT NOT NULL,
+  `DashType` INT NOT NULL,
+  `Thickness` INT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Graph` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixAutoFillEnumValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdEnumerableValue` BIGINT NOT NULL,
+  `ValueCode` VARCHAR(255) NOT NULL,
+  `IdMatrixAutoFillFunction` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixAutoFillFunction` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdResource` BIGINT NULL,
+  `Name` VARCHAR(255) NOT NULL,
+  `Description` VARCHAR(1000) NULL,
+  `IsForEnumTest` INT NOT NULL,
+  `ExePath` VARCHAR(1000) NOT NULL,
+  `ClassPath` VARCHAR(255) NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixBiomaterial` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMatrix` BIGINT NOT NULL,
+  `IdBiomaterial` BIGINT NULL,
+  `IdTest` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixClauseColumn` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMatrixSource` BIGINT NOT NULL,
+  `IdReactionMix` BIGINT NULL,
+  `IdPositiveThreasholdValue` BIGINT NULL,
+  `IdNegativeThreasholdValue` BIGINT NULL,
+  `IdChannel` BIGINT NULL,
+  `ChannelName` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixClauseColumnThreasholdValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `ThreasholdValue` DOUBLE NULL,
+  `IdResultFunctionParameter` BIGINT NULL,
+  `IdConfigurableParameter` BIGINT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixClauseValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMatrixRecord` BIGINT NOT NULL,
+  `ClauseValue` VARCHAR(255) NULL,
+  `IdAvailableValue` BIGINT NULL,
+  `IdMatrixClauseColumn` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixRecord` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMatrix` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixResultColumn` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMatrix` BIGINT NOT NULL,
+  `IdReagent` BIGINT NULL,
+  `IdTest` BIGINT NOT NULL,
+  `IdMatrixAutoFill` BIGINT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixResultValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `TestValue1` VARCHAR(255) NULL,
+  `IdAvailableValue` BIGINT NULL,
+  `IdMatrixRecord` BIGINT NOT NULL,
+  `IdMatrixResultColumn` BIGINT NOT NULL,
+  `IsError` INT NOT NULL,
+  `ErrorComment1` VARCHAR(255) NULL,
+  `ErrorComment2` VARCHAR(255) NULL,
+  `TestValue2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MatrixSource` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `DeviceResultName` VARCHAR(255) NULL,
+  `IdResultFunctionParameter` BIGINT NULL,
+  `IdTest` BIGINT NULL,
+  `IdMatrix` BIGINT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MethodicBiomaterial` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMethodic` BIGINT NOT NULL,
+  `IdBiomaterial` BIGINT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MethodicCmptGroup` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Description` VARCHAR(1000) NULL,
+  `IdAnalisysTemplate` BIGINT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `MethodicGroup` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Description` VARCHAR(1000) NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Methodic` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Code` VARCHAR(255) NULL,
+  `ShortName1` VARCHAR(255) NULL,
+  `Status` INT NOT NULL,
+  `IdMethodicGroup` BIGINT NOT NULL,
+  `IdMethodicCmptGroup` BIGINT NOT NULL,
+  `Version` BIGINT NOT NULL,
+  `IsAllowReuseCalibration` INT NOT NULL,
+  `LastStatusChangeDate` DATETIME NOT NULL,
+  `IdResource` BIGINT NULL,
+  `IdFilterFunction` BIGINT NULL,
+  `IsUseIntermideateProcessing` INT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  `ShortName2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ReactionMix` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ReagentSeries` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Serie` VARCHAR(255) NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `DateRegistered` DATETIME NULL,
+  `DateBefore` DATETIME NOT NULL,
+  `IsTestSerie` INT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Reagent` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `Type` INT NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `RequireConstraint` INT NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Resource` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ResultCalculationFunction` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMethodic` BIGINT NOT NULL,
+  `IdResource` BIGINT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ResultFunctionParameter` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Type` INT NOT NULL,
+  `IdResultCalculationFunction` BIGINT NOT NULL,
+  `IsForEachPoint` INT NOT NULL,
+  `IsForEachChannel` INT NOT NULL,
+  `IsShowWithResults` INT NOT NULL,
+  `IsForEachSample` INT NOT NULL,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Name2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `ResultInterpretationMatrix` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdMethodic` BIGINT NOT NULL,
+  `Name` VARCHAR(255) NOT NULL,
+  `IsForReagents` INT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `SerieValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdSerie` BIGINT NOT NULL,
+  `IdConfParam` BIGINT NOT NULL,
+  `Value` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `TestAvailableValue` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `IdTest` BIGINT NOT NULL,
+  `IdEnumerableValue` BIGINT NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `Test` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name1` VARCHAR(255) NOT NULL,
+  `Designation` VARCHAR(255) NOT NULL,
+  `Type` INT NOT NULL,
+  `IdMethodic` BIGINT NOT NULL,
+  `IdResultCalculationFunction` BIGINT NULL,
+  `Unit1` VARCHAR(255) NULL,
+  `Name2` VARCHAR(255) NULL,
+  `Unit2` VARCHAR(255) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `UserMethodicGroups` (
+  `IdUser` BIGINT NOT NULL,
+  `IdMethodicGroup` BIGINT NOT NULL,
+  PRIMARY KEY (`IdUser`, `IdMethodicGroup`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `User` (
+  `Id` BIGINT NOT NULL AUTO_INCREMENT,
+  `Name` VARCHAR(255) NULL,
+  `Surname` VARCHAR(255) NULL,
+  `Initial` VARCHAR(255) NULL,
+  `Login` VARCHAR(255) NOT NULL,
+  `Password` VARCHAR(255) NOT NULL,
+  `Rights` INT NOT NULL,
+  `UserSystem` INT NOT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
