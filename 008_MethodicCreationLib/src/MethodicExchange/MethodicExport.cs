@@ -13,8 +13,6 @@ using MethodicDescriptionLib;
 using MethodicDescriptionLib.Enums;
 using System.Xml.Serialization;
 using DataAccess.Enums;
-using CommonLib.EventArguments;
-using Utilities.Extensions;
 
 namespace MethodicCreationLib.MethodicExchange
 {

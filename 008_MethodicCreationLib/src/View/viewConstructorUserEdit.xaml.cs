@@ -35,8 +35,31 @@ namespace MethodicCreationLib.View
                 {
                     pbPassword.Password = m.Password;
                     pbPasswordConfirm.Password = m.PasswordConfirm;
+
+                    // The user's groups are shown selected; copied before the handler is live.
+                    lbMethodicGroups.SelectionChanged -= lbMethodicGroups_SelectionChanged;
+                    lbMethodicGroups.SelectedItems.Clear();
+                    foreach (var group in m.SelectedGroups)
+                        lbMethodicGroups.SelectedItems.Add(group);
+                    lbMethodicGroups.SelectionChanged += lbMethodicGroups_SelectionChanged;
                 }
             }
+        }
+
+        /// <summary>
+        /// ListBox.SelectedItems cannot be bound, so the choice of groups is copied to the view model.
+        /// </summary>
+        protected void lbMethodicGroups_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var m = DataContext as vmConstructorUserEdit;
+            if (m == null)
+                return;
+
+            foreach (DataAccess.Entities.MethodicGroup group in e.RemovedItems)
+                m.SelectedGroups.Remove(group);
+            foreach (DataAccess.Entities.MethodicGroup group in e.AddedItems)
+                if (!m.SelectedGroups.Contains(group))
+                    m.SelectedGroups.Add(group);
         }
 
         /// <summary>

@@ -6,6 +6,8 @@ using DataAccess.Entities;
 using Microsoft.Windows.Controls;
 using System.Windows.Data;
 using MethodicCreationLib.ViewModel;
+using DataGridTextColumn = Microsoft.Windows.Controls.DataGridTextColumn;
+using DataGridTemplateColumn = Microsoft.Windows.Controls.DataGridTemplateColumn;
 
 
 namespace MethodicCreationLib.View

@@ -10,8 +10,8 @@ using MethodicCreationLib.ViewModel;
 using Microsoft.Windows.Controls;
 using Utilities.MVVM;
 using DataAccess;
-using CommonLib.Settings;
 using ControlLibrary;
+using DataGridRow = Microsoft.Windows.Controls.DataGridRow;
 
 
 namespace MethodicCreationLib.View

@@ -19,7 +19,7 @@ namespace MethodicCreationLib.ViewModel
         private string login;
         private string password;
         private string displayName;
-        private E_UserSystem userSystem = E_UserSystem.SYS_PUBL;
+        private E_UserSystem userSystem = E_UserSystem.MethodicPublicator;
 
         //-------- Constructors -------------------
 
@@ -42,7 +42,7 @@ namespace MethodicCreationLib.ViewModel
             {
                 view.DataContext = this;
                 this.userSystem = userSystem;
-                if (userSystem == E_UserSystem.SYS_CREAT)
+                if (userSystem == E_UserSystem.MethodicConstructor)
                     displayName = "Вход в систему создания методик";
                 else
                     displayName = "Вход в систему публикации методик";

@@ -15,6 +15,7 @@ using Microsoft.Win32;
 using Utilities.MVVM;
 using MethodicDescriptionLib;
 using DataAccess.Providers;
+using MethodicCreationLib.MethodicExchange;
 
 namespace MethodicCreationLib.ViewModel
 {
@@ -169,7 +170,7 @@ namespace MethodicCreationLib.ViewModel
             if ((methodic == null) || !(methodic is Methodic)) return false;
 
             MethodicDescriptionLib.E_MethodicStatus status = (MethodicDescriptionLib.E_MethodicStatus)((Methodic)methodic).Status;
-            return ((status == MethodicDescriptionLib.E_MethodicStatus.Analysing) || (status == MethodicDescriptionLib.E_MethodicStatus.Repair) || (status == MethodicDescriptionLib.E_MethodicStatus.Important));
+            return ((status == MethodicDescriptionLib.E_MethodicStatus.Analysing) || (status == MethodicDescriptionLib.E_MethodicStatus.Repair) || (status == MethodicDescriptionLib.E_MethodicStatus.Archive));
         }
         #endregion MakeMethodicStatusPublicateCommand
 
@@ -196,7 +197,7 @@ namespace MethodicCreationLib.ViewModel
             if ((methodic == null) || !(methodic is Methodic)) return false;
 
             E_MethodicStatus status = (E_MethodicStatus)((Methodic)methodic).Status;
-            return ((status == E_MethodicStatus.Publicate) || (status == E_MethodicStatus.Repair) || (status == E_MethodicStatus.Important));
+            return ((status == E_MethodicStatus.Publicate) || (status == E_MethodicStatus.Repair) || (status == E_MethodicStatus.Archive));
         }
         #endregion MakeMethodicStatusAnalysingCommand
 
@@ -239,7 +240,7 @@ namespace MethodicCreationLib.ViewModel
             Methodic m = methodic as Methodic;
             if (m != null)
             {
-                m.Status = (int)E_MethodicStatus.Important;
+                m.Status = (int)E_MethodicStatus.Archive;
                 m.LastStatusChangeDate = DateTime.Now;
                 m.Save();
             }
@@ -250,7 +251,7 @@ namespace MethodicCreationLib.ViewModel
             if ((methodic == null) || !(methodic is Methodic)) return false;
 
             E_MethodicStatus status = (E_MethodicStatus)((Methodic)methodic).Status;
-            return (status == E_MethodicStatus.Archive);
+            return (status == E_MethodicStatus.Publicated);
         }
         #endregion MakeMethodicStatusArchiveCommand
 
@@ -277,11 +278,12 @@ namespace MethodicCreationLib.ViewModel
                     {
                         if (methodic.Status == (int)E_MethodicStatus.Publicate)
                         {
-                            methodic.Status = (int)E_MethodicStatus.Archive;
+                            methodic.Status = (int)E_MethodicStatus.Publicated;
                             methodic.LastStatusChangeDate = DateTime.Now;
+                            methodic.Save();
 
                             string fileName = methodic.Id + ".mca";
-                            File.WriteAllText(fileName, "methodic.Id.mca");
+                            MethodicExport.ExportMethodic(methodic, fileName);
                             zipFile.BeginUpdate();
                             zipFile.Add(fileName, fileName);
                             zipFile.CommitUpdate();
@@ -300,7 +302,7 @@ namespace MethodicCreationLib.ViewModel
                     StreamWriter sw = null;
                     try
                     {
-                        using (sw = new StreamWriter(Path.GetFileNameWithoutExtension(fileD.FileName) + ".lst", false, System.Text.Encoding.UTF8))
+                        using (sw = new StreamWriter(Path.ChangeExtension(fileD.FileName, ".lst"), false, System.Text.Encoding.UTF8))
                         {
                             XmlSerializer x = new XmlSerializer(typeof(List<MethodicPublicateInfo>));
                             x.Serialize(sw, mpil);

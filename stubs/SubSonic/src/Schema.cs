@@ -94,6 +94,8 @@ namespace SubSonic.Schema
         bool IsLoaded();
         void SetIsLoaded(bool state);
         List<IColumn> GetDirtyColumns();
+        void Save();
+        void Delete();
     }
 
     /// <summary>One page of rows.</summary>
