@@ -147,6 +147,9 @@ namespace DataAccess.Managers
                     new SubSonic.Query.Delete<MatrixResultColumn>(provider).Where(MatrixResultColumnTable.IdMatrixColumn).In
                         (matrixList).Execute();
 
+                    new SubSonic.Query.Delete<MatrixBiomaterial>(provider).Where(MatrixBiomaterialTable.IdMatrixColumn).In
+                        (matrixList).Execute();
+
                     // Sources go only after the clause columns that reference them.
                     new SubSonic.Query.Delete<MatrixSource>(provider).Where(MatrixSourceTable.IdMatrixColumn)
                         .In(matrixList).Execute();
@@ -178,6 +181,8 @@ namespace DataAccess.Managers
                 }
 
                 ConfigurableParameter.Delete(o => o.IdMethodic == methodic.Id);
+                MethodicBiomaterial.Delete(o => o.IdMethodic == methodic.Id);
+                FilterFunctionParameterValue.Delete(o => o.IdMethodic == methodic.Id);
 
                 // Function parameters are removed before their calculation functions.
                 new SubSonic.Query.Delete<ResultFunctionParameter>(provider)

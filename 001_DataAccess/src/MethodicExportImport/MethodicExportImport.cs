@@ -122,8 +122,7 @@ namespace DataAccess.MethodicExportImport
             Dictionary<long, EnumerableValueDescription> availableValuesDict = new Dictionary<long, EnumerableValueDescription>();
             
             
-            // LoadTest also fills availableValuesDict. Dictionary.Add throws if two tests of this
-            // methodic share an enumerable value id.
+            // LoadTest also fills availableValuesDict.
             foreach (Test test in methodic.Tests)
             {
                 TestDescription td = LoadTest(test, availableValuesDict);
@@ -897,7 +896,7 @@ namespace DataAccess.MethodicExportImport
                     evd.Id = tav.EnumerableValue.Id;
 
                     td.AvailableValues.Add(evd);
-                    availableValuesDict.Add(evd.Id, evd);
+                    availableValuesDict[evd.Id] = evd;
                 }
             }
 
@@ -936,7 +935,8 @@ namespace DataAccess.MethodicExportImport
                     methodic.LastStatusChangeDate = DateTime.Now;
                 }
 
-                methodic.IdResource = idPrintTemplateRes;
+                // null means the print template file was not uploaded in this save: the link stays.
+                if (idPrintTemplateRes.HasValue) methodic.IdResource = idPrintTemplateRes;
                 methodic.Name1 = md.Name1;
                 methodic.Name2 = md.Name2;
                 methodic.ShortName1 = md.ShortName1;
@@ -1324,7 +1324,7 @@ namespace DataAccess.MethodicExportImport
 
             foreach (MatrixBiomaterialTestDescription mbt in biomaterialTests)
             {
-                MatrixBiomaterial mb = MatrixBiomaterial.SingleOrDefault( o => o.Id == mbt.Id );
+                MatrixBiomaterial mb = !isSaveAsNew ? MatrixBiomaterial.SingleOrDefault( o => o.Id == mbt.Id ) : null;
 
                 if (mb == null)
                 {
@@ -1600,8 +1600,8 @@ namespace DataAccess.MethodicExportImport
                 ms.IdMatrix = matrixId;                
                 ms.DeviceResultName = sourceData.DeviceResultName;                
 
-                if (sourceData.ResultFunctionParameter != null) ms.IdResultFunctionParameter = sourceData.ResultFunctionParameter.Id;
-                if (sourceData.Test != null) ms.IdTest = sourceData.Test.Id;                
+                ms.IdResultFunctionParameter = (sourceData.ResultFunctionParameter != null) ? sourceData.ResultFunctionParameter.Id : (long?)null;
+                ms.IdTest = (sourceData.Test != null) ? sourceData.Test.Id : (long?)null;
 
                 ms.Save();
 
@@ -1621,7 +1621,7 @@ namespace DataAccess.MethodicExportImport
                     ResultCalculationFunction.SingleOrDefault(o => o.Id == rcfd.Id) ?? new ResultCalculationFunction() :
                     new ResultCalculationFunction();                
 
-                function.IdResource = idResultCalculationFunctionRes;
+                if (idResultCalculationFunctionRes.HasValue) function.IdResource = idResultCalculationFunctionRes;
                 function.IdMethodic = idMethodic;
 
                 function.Save();
@@ -1878,7 +1878,7 @@ namespace DataAccess.MethodicExportImport
 
                 foreach (ChannelDescription rcd in rmd.Channels.RemovedItems)
                 {
-                    Channel.Delete(c => (c.IdReactionMix == rmd.Id));
+                    if (rcd.Id > 0) Channel.Delete(c => (c.Id == rcd.Id));
                 }
             }
 

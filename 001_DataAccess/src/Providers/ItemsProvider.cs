@@ -483,9 +483,7 @@ namespace DataAccess.Providers
             query = query.Where(SearchExpression);
             query = AttachFilterCondition(query);
             query = AttachMinusItems(query);
-            // Unlike the base FetchRange, this path is not paged; every matching row is returned
-            // whatever startIndex and count are.
-            return query.ExecuteTypedList<T>();
+            return query.Paged(startIndex / count + 1, count).ExecuteTypedList<T>();
         }
     }
 }
