@@ -8,4 +8,5 @@ if [ -f scripts/services.sh ]; then
     bash scripts/services.sh
 fi
 dotnet build Backend.sln -nologo -v q
-dotnet test Backend.sln --no-build -nologo
+# One test project at a time: the data tests of several projects share the database.
+dotnet test Backend.sln --no-build -nologo -m:1

@@ -112,7 +112,7 @@ namespace MethodicConstructor
             };
             FunctionManager.Register(vmAnalisysTemplates);
 
-            CustomActionVisualFunction ImportTemplates = new CustomActionVisualFunction(CustomActions.ImportMethodic)
+            CustomActionVisualFunction ImportTemplates = new CustomActionVisualFunction(CustomActions.AddAnalisysTemplate)
             {
                 SystemName = "AddAnalisysTemplate",
                 Name = "Импортировать",
@@ -121,9 +121,9 @@ namespace MethodicConstructor
             };
             FunctionManager.Register(ImportTemplates);
 
-            // The user list uses E_UserSystem.Всё, the same value the login view model receives
+            // The user list uses E_UserSystem.MethodicConstructor, the same value the login view model receives
             // below.
-            VisualFunction vmUsers = new VisualFunction(() => { return new MethodicCreationLib.ViewModel.vmUserList<MethodicCreationLib.ViewModel.vmConstructorUserEdit, MethodicCreationLib.View.viewConstructorUserEdit>(DataAccess.Enums.E_UserSystem.Всё); })
+            VisualFunction vmUsers = new VisualFunction(() => { return new MethodicCreationLib.ViewModel.vmUserList<MethodicCreationLib.ViewModel.vmConstructorUserEdit, MethodicCreationLib.View.viewConstructorUserEdit>(DataAccess.Enums.E_UserSystem.MethodicConstructor); })
             {
                 SystemName = "Users",
                 Name = "Пользователи",
@@ -197,7 +197,7 @@ namespace MethodicConstructor
             // when the menu for the user's rights is built after login.
             Window loginWindow = new Window();
             MethodicCreationLib.View.viewLogin _loginView = new MethodicCreationLib.View.viewLogin();
-            MethodicCreationLib.ViewModel.vmLogin loginViewModel = new MethodicCreationLib.ViewModel.vmLogin(_loginView, DataAccess.Enums.E_UserSystem.Всё);
+            MethodicCreationLib.ViewModel.vmLogin loginViewModel = new MethodicCreationLib.ViewModel.vmLogin(_loginView, DataAccess.Enums.E_UserSystem.MethodicConstructor);
             loginWindow.Title = loginViewModel.DisplayName;
             loginWindow.SizeToContent = SizeToContent.WidthAndHeight;
             loginViewModel.LoginSucceed += loginViewModel_LoginSucceed;

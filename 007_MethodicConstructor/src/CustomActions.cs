@@ -21,7 +21,7 @@ namespace MethodicConstructor
         /// </summary>
         public static void ImportMethodic()
         {
-            
+            MethodicCreationLib.MethodicExchange.MethodicImport.ImportMethodic();
         }
 
         /// <summary>
@@ -36,6 +36,10 @@ namespace MethodicConstructor
             {
                 lst = new ViewModel.vmAnalisysTemplateList();
                 App.MainViewModel.AddActiveWorkspace(lst);
+            }
+            else
+            {
+                App.MainViewModel.SetActiveWorkspace(lst);
             }
             // Import runs on the reused or new list and replaces its content with the editor.
             lst.ImportAnalisysTemplateCommand.Execute(null);

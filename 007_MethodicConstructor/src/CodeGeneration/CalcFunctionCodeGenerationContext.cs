@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using TechModelObjects.CalculationFunctions;
 using MethodicCreationLib;
-using Descriptions;
 
 namespace MethodicConstructor.CodeGeneration
 {

@@ -107,7 +107,7 @@ namespace MethodicConstructor.CodeGeneration
 						// Calibrator reagents get a second entry under OldCalibratorsData only
 						// when calibration reuse is allowed. Their earlier measurements then reach
 						// the user code as OldCalibratorResults.
-						if (methodic.IsAllowReuseCalibration && (reagent.Type == E_ReagentType.MRTCalibrator))
+						if (methodic.IsAllowReuseCalibration && (reagent.Type == E_ReagentType.Calibrator))
 						{
 							if (context.OldCalibratorsData == null)
 								context.OldCalibratorsData = new List<Prop>();
@@ -174,7 +174,7 @@ namespace MethodicConstructor.CodeGeneration
 					Prop endResult = new Prop(test);
 					context.EndResultData.Add(endResult);
 
-					if (test.TestType == E_ValueType.Enumerable)
+					if (test.TestType == E_ValueType.Enum)
 					{
 						if (context.EnumTestResultsData == null)
 							context.EnumTestResultsData = new List<Prop>();
@@ -203,6 +203,8 @@ namespace MethodicConstructor.CodeGeneration
 			}
 			// Run status and the two run comments are always members of EndResultsData. The
 			// generated Calculate copies them into the result context without any condition.
+			if (context.EndResultsData == null)
+				context.EndResultsData = new List<Prop>();
 			context.EndResultsData.Add(new Prop("RunStatus", "E_RunStatus", "Run stauts"));
 			context.EndResultsData.Add(new Prop("RunComment1", "String", "Run comment in main language"));
 			context.EndResultsData.Add(new Prop("RunComment2", "String", "Run comment in addditional language"));
@@ -244,7 +246,7 @@ namespace MethodicConstructor.CodeGeneration
 								graphType = "GraphLine";
 								break;
 
-							case E_GraphComponentType.Polyline:
+							case E_GraphComponentType.Polygone:
 								graphType = "GraphPolyline";
 								break;
 

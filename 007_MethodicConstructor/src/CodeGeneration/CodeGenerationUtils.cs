@@ -11,25 +11,25 @@ namespace MethodicConstructor.CodeGeneration
     {
         public static String MakeDimString(String prefix, String designation, String comment, E_ValueType valueType)
         {
-            return MakeDimString(prefix, designation, comment, valueType, E_ValueDimension.Scalar);
+            return MakeDimString(prefix, designation, comment, valueType, E_ValueDimension.SingleValue);
         }
 
         public static String MakeDimString(String prefix, String designation, String comment, E_ValueType valueType, E_ValueDimension valueDimension)
         {
-            // Numeral maps to Double; every other value type becomes String.
-            return MakeDimString(prefix, designation, comment, (valueType == E_ValueType.Numeral ? "Double" : "String"), valueDimension);
+            // Numeric maps to Double; every other value type becomes String.
+            return MakeDimString(prefix, designation, comment, (valueType == E_ValueType.Numeric ? "Double" : "String"), valueDimension);
         }
 
         public static String MakeDimString(String prefix, String designation, String comment, String type)
         {
-            return MakeDimString(prefix, designation, comment, type, E_ValueDimension.Scalar);
+            return MakeDimString(prefix, designation, comment, type, E_ValueDimension.SingleValue);
         }
 
         public static String MakeDimString(String prefix, String designation, String comment, String type, E_ValueDimension valueDimension)
         {
             String instancingString;
 
-            if (valueDimension == E_ValueDimension.OneDimension)
+            if (valueDimension == E_ValueDimension.Array)
             {
                 // Arrays are declared without New, e.g. "Public x As Double()".
                 instancingString = String.Format("As {0}()", type);
@@ -56,11 +56,11 @@ namespace MethodicConstructor.CodeGeneration
         public static String MakeDimString(String prefix, String comment, Prop prop)
         {
             // A PropType ending in "()" is an array, so "Double()" becomes element type Double
-            // with OneDimension. PropType needs at least two characters, or Substring throws.
+            // with Array. PropType needs at least two characters, or Substring throws.
             if (prop.PropType.Substring(prop.PropType.Length - 2, 2) == "()")
-                return MakeDimString(prefix, prop.PropName, comment, prop.PropType.Substring(0, prop.PropType.Length - 2), E_ValueDimension.OneDimension);
+                return MakeDimString(prefix, prop.PropName, comment, prop.PropType.Substring(0, prop.PropType.Length - 2), E_ValueDimension.Array);
             else
-                return MakeDimString(prefix, prop.PropName, comment, prop.PropType, E_ValueDimension.Scalar);
+                return MakeDimString(prefix, prop.PropName, comment, prop.PropType, E_ValueDimension.SingleValue);
         }
 
         #region Property assignment

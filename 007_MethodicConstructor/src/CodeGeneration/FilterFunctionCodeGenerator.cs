@@ -177,7 +177,7 @@ namespace MethodicConstructor.CodeGeneration
                     
                     // Single numeric values are added unconditionally. All other values are added
                     // only when they are not Nothing.
-                    if (mValueInfo.ValueDimension == E_ValueDimension.Single && mValueInfo.ValueType == E_ValueType.Numeric) {
+                    if (mValueInfo.ValueDimension == E_ValueDimension.SingleValue && mValueInfo.ValueType == E_ValueType.Numeric) {
                         filterFunctionGeneratedVbB.AppendLine(String.Format("                filteredPointContext.Channels(\"{0}\").Values.Add(\"{1}\", filteredPointData.{2}.{3})", channelDesignation, mValueInfo.Designation, channelDesignation, mValueInfo.Designation));
                     } else {
                         filterFunctionGeneratedVbB.AppendLine(String.Format("                If Not(filteredPointData.{0}.{1} Is Nothing) Then", channelDesignation, mValueInfo.Designation));
@@ -212,7 +212,7 @@ namespace MethodicConstructor.CodeGeneration
         public static String GenerateCode(DeviceModel deviceModel, Dictionary<String, String> parametersDict, String folderName)
         {
             if (deviceModel == null || folderName == null)
-                throw new SystemException("Parameter deviceModel and folderName can't be null.");
+                throw new CommonLib.SystemException("Parameter deviceModel and folderName can't be null.");
 
             try {
 

@@ -21,18 +21,18 @@ namespace MethodicConstructor.CodeGeneration
     }
 
     /// <summary>
-    /// Digital maps to "Double" and String to "String". Any other value type throws
-    /// ArgumentOutOfRangeException.
+    /// Numeric maps to "Double"; String and Enum map to "String".
     /// </summary>
     public Prop(ConfigurableParameterDescription cParam)
     {
       this.PropName = cParam.Designation;
       switch (cParam.ParameterType)
       {
-        case E_ValueType.Digital:
+        case E_ValueType.Numeric:
           this.PropType = "Double";
           break;
         case E_ValueType.String:
+        case E_ValueType.Enum:
           this.PropType = "String";
           break;
         default:
@@ -46,14 +46,14 @@ namespace MethodicConstructor.CodeGeneration
       this.PropName = test.Designation;
       switch (test.TestType)
       {
-        case E_ValueType.Digital:
+        case E_ValueType.Numeric:
           this.PropType = "DigitalTestResult";
           break;
         case E_ValueType.String:
           this.PropType = "StringTestResult";
           break;
-        // Logic tests do not throw; they leave PropType unset, so it stays null.
-        case E_ValueType.Logic:
+        // Enum tests leave PropType unset here; the generator sets it to "<Designation>TestResult".
+        case E_ValueType.Enum:
           break;
         default:
           throw new ArgumentOutOfRangeException();
@@ -66,10 +66,11 @@ namespace MethodicConstructor.CodeGeneration
       this.PropName = deviceValue.Designation;
       switch (deviceValue.ValueType)
       {
-        case E_ValueType.Digital:
+        case E_ValueType.Numeric:
           this.PropType = "Double";
           break;
         case E_ValueType.String:
+        case E_ValueType.Enum:
           this.PropType = "String";
           break;
         default:
@@ -88,10 +89,11 @@ namespace MethodicConstructor.CodeGeneration
       this.PropName = additionalResult.Designation;
       switch (additionalResult.ParameterType)
       {
-        case E_ValueType.Digital:
+        case E_ValueType.Numeric:
           this.PropType = "Double";
           break;
         case E_ValueType.String:
+        case E_ValueType.Enum:
           this.PropType = "String";
           break;
         default:

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using DataAccess.Entities;
 
 namespace MethodicConstructor.View
 {
@@ -15,6 +18,18 @@ namespace MethodicConstructor.View
         public viewFilterFunctionEdit()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Hands the selected parameters to DelParametersCommand as a list of its own, because the
+        /// command removes them from the grid's source while it walks them.
+        /// </summary>
+        private void btnDelParameters_Click(object sender, RoutedEventArgs e)
+        {
+            ViewModel.vmFilterFunctionEdit vm = this.DataContext as ViewModel.vmFilterFunctionEdit;
+            List<FilterFunctionParameter> selected = dgParameters.SelectedItems.OfType<FilterFunctionParameter>().ToList();
+            if (vm != null && vm.DelParametersCommand.CanExecute(selected))
+                vm.DelParametersCommand.Execute(selected);
         }
     }
 }

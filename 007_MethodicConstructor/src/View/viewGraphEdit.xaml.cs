@@ -8,20 +8,14 @@ using DataAccess.Entities;
 using Microsoft.Windows.Controls;
 
 using System.Windows.Media;
-using MethodicConstructor.Models;
-using Controls.Interfaces;
 using System.Windows.Data;
-using CommonLib.Layouts;
 using Utilities.DataVirtualization;
 
 
 using System.Windows.Media.Effects;
 using MethodicConstructor.ViewModel;
-using MethodicConstructor.ViewModel.GraphEdit;
 using System.Windows.Media.Animation;
-using CommonLib.Exceptions;
 using CommonLib;
-using Utilities.Forms;
 using System.Windows.Input;
 
 

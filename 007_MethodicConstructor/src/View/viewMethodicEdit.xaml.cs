@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -15,6 +16,58 @@ namespace MethodicConstructor.View
         public viewMethodicEdit()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Shows the biomaterials and calculated tests that the methodic already has as selected.
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            ViewModel.vmMethodicEdit methodicEdit = this.DataContext as ViewModel.vmMethodicEdit;
+            if (methodicEdit == null || methodicEdit.Methodic == null)
+                return;
+            SelectItems(lbBiomaterials, methodicEdit.SelectedBiomaterials);
+            if (methodicEdit.Methodic.ResultCalculationFunction != null)
+                SelectItems(lbCalculatedTests, methodicEdit.Methodic.ResultCalculationFunction.CalculatedTests);
+        }
+
+        private static void SelectItems(ListBox listBox, IList selected)
+        {
+            foreach (object item in selected)
+            {
+                if (!listBox.SelectedItems.Contains(item))
+                    listBox.SelectedItems.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Carries the list selection over into the target collection of the view model.
+        /// </summary>
+        private static void UpdateSelection(IList target, SelectionChangedEventArgs e)
+        {
+            if (target == null)
+                return;
+            foreach (object item in e.RemovedItems)
+                target.Remove(item);
+            foreach (object item in e.AddedItems)
+            {
+                if (!target.Contains(item))
+                    target.Add(item);
+            }
+        }
+
+        private void lbBiomaterials_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ViewModel.vmMethodicEdit methodicEdit = this.DataContext as ViewModel.vmMethodicEdit;
+            if (methodicEdit != null)
+                UpdateSelection(methodicEdit.SelectedBiomaterials, e);
+        }
+
+        private void lbCalculatedTests_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ViewModel.vmMethodicEdit methodicEdit = this.DataContext as ViewModel.vmMethodicEdit;
+            if (methodicEdit != null && methodicEdit.Methodic != null && methodicEdit.Methodic.ResultCalculationFunction != null)
+                UpdateSelection(methodicEdit.Methodic.ResultCalculationFunction.CalculatedTests, e);
         }
 
         /// <summary>
@@ -47,8 +100,8 @@ namespace MethodicConstructor.View
             {
                 ViewModel.vmMethodicEdit methodicEdit =
                     this.DataContext as ViewModel.vmMethodicEdit;
-                // The file name is written only when the DataContext is a vmMethodicEdit. The view
-                // model itself is not called here.
+                // The file name is written only when the DataContext is a vmMethodicEdit; the text
+                // box passes it on to PrintTemplate.Name through its binding.
                 if (methodicEdit != null)
                 {
                     this.txtPrintTemplate.Text = dlg.FileName;

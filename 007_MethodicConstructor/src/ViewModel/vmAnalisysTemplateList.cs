@@ -215,7 +215,7 @@ namespace MethodicConstructor.ViewModel
         /// <param name="device">Модель прибора.</param>
         protected void AddManyAnalisysTemplates(string[] fileNames, DeviceModel device)
         {
-            if ((fileNames == null) && (device == null))
+            if ((fileNames == null) || (device == null))
                 return;
 
             try

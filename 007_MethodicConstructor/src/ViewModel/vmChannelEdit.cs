@@ -5,7 +5,6 @@ using DataAccess;
 using DataAccess.Entities;
 using Utilities.MVVM;
 using DeviceDriverLib;
-using CommonLib.Exceptions;
 using CommonLib;
 
 namespace MethodicConstructor.ViewModel

@@ -49,9 +49,9 @@ namespace MethodicConstructor.ViewModel
     private void EnumerableValue_PropertyChanged(object sender,
       PropertyChangedEventArgs e)
     {
-      // Only these two property names mark a record for saving. Other property changes leave Save
-      // disabled.
-      if (e.PropertyName == "Value" || e.PropertyName == "Designation")
+      // Only the value texts and the designation mark a record for saving. Other property changes
+      // leave Save disabled.
+      if (e.PropertyName == "Value1" || e.PropertyName == "Value2" || e.PropertyName == "Designation")
       {
         EnumerableValue eValue = sender as EnumerableValue;
         if (eValue != null)

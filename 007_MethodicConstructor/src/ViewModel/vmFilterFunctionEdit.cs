@@ -5,10 +5,8 @@ using System.IO;
 using MethodicCreationLib.BaseViewModels;
 using DataAccess.Entities;
 using Utilities.MVVM;
-using MethodicCreationLib.LocalizerStrings;
 using DataAccess.Providers;
 using CommonLib;
-using CalculationLib.FilterFunction;
 using System.Reflection;
 using Utilities.AssemblyUtils;
 using Utilities.SpecialCollections;
@@ -124,8 +122,7 @@ namespace MethodicConstructor.ViewModel
                 if (isChangeFileNames)
                 {
                     bool resultGetted = false;
-                    // One loader is shared by all files and unloaded only after the loop, which
-                    // differs from the matrix auto-fill editor.
+                    // One loader is shared by all files and unloaded only after the loop.
                     AssemblyTemporaryLoader loader = new AssemblyTemporaryLoader("tempLoader");
                     foreach (string fileName in fileNames)
                     {
@@ -209,9 +206,8 @@ namespace MethodicConstructor.ViewModel
                         // Designation is the key, so a repeated designation would throw here;
                         // checkIfParametersCorrect rejects repeats before this point.
                         Dictionary<string, string> designationNames = new Dictionary<string, string>();
-                        // The code is generated from the parameters already on the record, not
-                        // from unsaved edits in Parameters.
-                        foreach (FilterFunctionParameter parameter in record.FilterFunctionParameters)
+                        // The code is generated from the parameters checked above, edits included.
+                        foreach (FilterFunctionParameter parameter in parameters)
                         {
                             designationNames.Add(parameter.Designation, parameter.Name);
                         }

@@ -5,7 +5,6 @@ using System.IO;
 using MethodicCreationLib.BaseViewModels;
 using DataAccess.Entities;
 using Utilities.MVVM;
-using MethodicCreationLib.LocalizerStrings;
 using DataAccess.Providers;
 using CommonLib;
 using CalculationLib.MatrixAutoFill;
@@ -41,8 +40,7 @@ namespace MethodicConstructor.ViewModel
                 fileNames = value;
                 isChangeFileNames = true;
                 bool resultGetted = false;
-                // The loader is built once before the loop and unloaded after each ".dll", so the
-                // next call to GetLoader works against a loader that has already been unloaded.
+                // The loader is built once before the loop and unloaded after it.
                 AssemblyTemporaryLoader loader = new AssemblyTemporaryLoader("tempLoader");
                 foreach (string fileName in fileNames)
                 {
@@ -79,9 +77,9 @@ namespace MethodicConstructor.ViewModel
                                 }
                             }
                         }
-                        loader.Unload();
                     }
                 }
+                loader.Unload();
                 if (!resultGetted)
                 {
                     System.Windows.MessageBox.Show(

@@ -157,7 +157,7 @@ namespace MethodicConstructor.ViewModel
                         testsForChoose.Add(t);
                         // Text-type tests are never offered to matrices. They appear in
                         // TestsForChoose but not in the sample or reagent candidate sets.
-                        if (t.TestType != E_ValueType.Текстовый)
+                        if (t.TestType != E_ValueType.String)
                         {
                             availableTestsInSample.Add(t);
                             availableTestsInReagent.Add(t);
@@ -190,7 +190,7 @@ namespace MethodicConstructor.ViewModel
                         foreach (TestDescription t in methodic.ResultCalculationFunction.CalculatedTests)
                         {
                             testsForChoose.Remove(t);
-                            if (t.TestType != E_ValueType.Текстовый)
+                            if (t.TestType != E_ValueType.String)
                             {
                                 availableTestsInReagent.Remove(t);
                                 availableTestsInSample.Remove(t);
@@ -406,6 +406,7 @@ namespace MethodicConstructor.ViewModel
                             {
                                 RemoveBiomaterialFromMatrixBiomaterialTests(bd, sampleBiomaterialTestsForChoose);
                                 methodic.BiomaterialIds.Remove(b.Id);
+                                methodic.Biomaterials.Remove(bd);
 
                                 foreach (vmSampleMatrixEdit vmSME in sampleMatrixes)
                                 {
@@ -1108,7 +1109,7 @@ namespace MethodicConstructor.ViewModel
             {
                 message = "Для методики не задано наименование (дополнительный язык).";
             }
-            else if (DataAccess.Entities.Methodic.Exists(o => o.Name1.Equals(methodic.Name2) && !o.Id.Equals(this.methodic.Id)))
+            else if (DataAccess.Entities.Methodic.Exists(o => o.Name2.Equals(methodic.Name2) && !o.Id.Equals(this.methodic.Id)))
             {
                 message = "Методика с заданным наименованием (дополнительный язык) уже существует.";
             }
@@ -1140,7 +1141,7 @@ namespace MethodicConstructor.ViewModel
                         message = string.Format("Для нескольких результатов методики задано одинаковое наименование (дополнительный язык) \"{0}\".", t.Name2);
                         return message;
                     }
-                    else if( t.TestType == E_ValueType.Дискретный && t.AvailableValues.Count == 0 )
+                    else if( t.TestType == E_ValueType.Enum && t.AvailableValues.Count == 0 )
                     {
                         message = string.Format("Для результата \"{0}\" не задано не одного возможного значения.", t.Name1);
                         return message;
@@ -1421,14 +1422,14 @@ namespace MethodicConstructor.ViewModel
                 {
                     switch (rimrv.MatrixResultColumn.Test.TestType)
                     {
-                        case E_ValueType.Количественный:
+                        case E_ValueType.Numeric:
                             if (string.IsNullOrEmpty(rimrv.TestValue1) ||
                                 string.IsNullOrEmpty(rimrv.TestValue2))
                             {
                                 return string.Format("В матрице \"{0}\" заполнены не все ячейки.", matrixEdit.Matrix.Name);
                             }
                             break;
-                        case E_ValueType.Дискретный:
+                        case E_ValueType.Enum:
                             if (rimrv.AvailableValue == null)
                             {
                                 return string.Format("В матрице \"{0}\" заполнены не все ячейки.", matrixEdit.Matrix.Name);
@@ -1662,7 +1663,7 @@ namespace MethodicConstructor.ViewModel
                     foreach (var x in e.NewItems)
                     {
                         TestDescription t = (TestDescription)x;
-                        if(t.TestType != E_ValueType.Текстовый)
+                        if(t.TestType != E_ValueType.String)
                         {
                             MatrixBiomaterialTestDescription mbt = this.reagentBiomaterialTestsForChoose.FirstOrDefault(o => o.Test == t);
                             if (mbt != null) reagentBiomaterialTestsForChoose.Remove(mbt);
@@ -1678,7 +1679,7 @@ namespace MethodicConstructor.ViewModel
                     foreach (var x in e.OldItems)
                     {
                         TestDescription t = (TestDescription)x;
-                        if(t.TestType != E_ValueType.Текстовый)
+                        if(t.TestType != E_ValueType.String)
                         {
                             reagentBiomaterialTestsForChoose.Add(new MatrixBiomaterialTestDescription()
                             {
@@ -1755,6 +1756,7 @@ namespace MethodicConstructor.ViewModel
             set
             {
                 this.filterFunctions = value;
+                OnPropertyChanged<vmMethodicEdit>(o => o.FilterFunctions);
             }
         } 
 
@@ -1993,20 +1995,19 @@ namespace MethodicConstructor.ViewModel
                         vmCD.PropertyChanged += ReactionMixChannel_PropertyChanged;
                         if (!string.IsNullOrEmpty(vmCD.Name))
                         {
-                            // The count is raised only when settings for the name do not exist
-                            // yet. An added channel whose name already has settings is not
-                            // counted.
+                            // Every added channel is counted; settings are created only for a
+                            // name that has none yet.
+                            if (channelsCountDict.ContainsKey(vmCD.Name))
+                            {
+                                channelsCountDict[vmCD.Name] += 1;
+                            }
+                            else
+                            {
+                                channelsCountDict.Add(vmCD.Name, 1);
+                            }
+
                             if (!channelsSettingsDict.ContainsKey(vmCD.Name))
                             {
-                                if (channelsCountDict.ContainsKey(vmCD.Name))
-                                {
-                                    channelsCountDict[vmCD.Name] += 1;
-                                }
-                                else
-                                {
-                                    channelsCountDict.Add(vmCD.Name, 1);
-                                }
-
                                 vmChannelSettingsEdit vmCSD = new vmChannelSettingsEdit(new ChannelSettingsDescription()
                                 {
                                     ChannelName = vmCD.Name,
@@ -2021,6 +2022,8 @@ namespace MethodicConstructor.ViewModel
                     break;
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
+                    // A Reset carries no OldItems.
+                    if (e.OldItems == null) break;
                     foreach (var x in e.OldItems)
                     {
                         vmChannelEdit vmCD = (vmChannelEdit)x;
@@ -2119,9 +2122,9 @@ namespace MethodicConstructor.ViewModel
         {
             // Deleting the last control reagent asks whether to delete all control matrices. Yes
             // deletes them, No keeps them, and Cancel stops the deletion of the reagent itself.
-            if (r.Type == E_ReagentType.Контроль)
+            if (r.Type == E_ReagentType.Control)
             {
-                if (this.methodic.Reagents.Count(o => o.Type == E_ReagentType.Контроль) == 1)
+                if (this.methodic.Reagents.Count(o => o.Type == E_ReagentType.Control) == 1)
                 {
                     MessageBoxResult mbr = MessageBox.Show("Вы удаляете последний контроль из методики. Удалить все матрицы интерпретации результатов для контролей?",
                         "Внимание", MessageBoxButton.YesNoCancel);
@@ -2575,14 +2578,14 @@ namespace MethodicConstructor.ViewModel
                 message = CheckMethodicForDataIntegrity();
                 if (message == null)
                 {
-                    methodic.Status = E_MethodicStatus.Готова;
+                    methodic.Status = E_MethodicStatus.Complete;
                 }
                 else
                 {
                     if (MessageBox.Show(string.Format("{0} Сохранить методику со статусом черновик? (Нажмите \"Нет\", если хотите изменить методику.)", message), "Внимание",
                         MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                     {
-                        methodic.Status = E_MethodicStatus.Черновик;
+                        methodic.Status = E_MethodicStatus.Draft;
                     }
                     else
                     {

@@ -1,7 +1,5 @@
 using System;
 using CommonLib;
-using CommonLib.EnumerableValues;
-using CommonLib.Functions;
 using DataAccess.Entities;
 using DataAccess.Enums;
 using DataAccess.Managers;
@@ -11,14 +9,8 @@ using MethodicConstructor.View;
 using System.Windows;
 using Utilities.DataVirtualization;
 using MethodicDescriptionLib;
-using DeviceIntegration.Algorithms;
-using DeviceIntegration;
-using MethodicCreationLib.Model;
 using ControlLibrary.Popups;
-using MethodicConstructor.Model;
-using MethodicCreationLib.MethodicNormalization;
 using MethodicCreationLib;
-using DataAccess.Parsers;
 using System.Collections.Generic;
 using Utilities.MVVM;
 
@@ -187,14 +179,14 @@ namespace MethodicConstructor.ViewModel
                         string errorMessage;
                         // Methodics already in НаПубликации skip the completeness check. Any other
                         // status must pass CheckMethodicForComplete.
-                        if (methodic.Status == (int)E_MethodicStatus.НаПубликации || CheckMethodicForComplete(methodic, out errorMessage))
+                        if (methodic.Status == (int)E_MethodicStatus.AtPublication || CheckMethodicForComplete(methodic, out errorMessage))
                         {
-                            methodic.Status = (int)E_MethodicStatus.Готова;
+                            methodic.Status = (int)E_MethodicStatus.Complete;
                             methodic.Save();
                         }
                         else
                         {
-                            MessageBox.Show(String.Format("Методике {0} не может бфть присвоен статус \"Готова\": ", methodic.Name1, errorMessage));
+                            MessageBox.Show(String.Format("Методике {0} не может бфть присвоен статус \"Готова\": {1}", methodic.Name1, errorMessage));
                         }
                     }
                 }
@@ -219,7 +211,7 @@ namespace MethodicConstructor.ViewModel
                     if (methodic != null)
                     {
                         E_MethodicStatus methodicStatus = (E_MethodicStatus)methodic.Status;
-                        if (methodicStatus == E_MethodicStatus.НаПубликации) return true;
+                        if (methodicStatus == E_MethodicStatus.AtPublication) return true;
                     }
                 }
             }
@@ -254,11 +246,11 @@ namespace MethodicConstructor.ViewModel
                     Methodic methodic = item as Methodic;
                     if (methodic != null)
                     {
-                        if (methodic.Status == (int)E_MethodicStatus.Готова)
+                        if (methodic.Status == (int)E_MethodicStatus.Complete)
                         {
                             if (MethodicExport.ExportMethodic(methodic))
                             {
-                                methodic.Status = (int)E_MethodicStatus.НаПубликации;
+                                methodic.Status = (int)E_MethodicStatus.AtPublication;
                                 methodic.Save();
                                 MessageBox.Show(String.Format("Методика \"{0}\" успешно экспортирована. Методике присвоен статус \"На публикации\".", methodic.Name1));
                             }
@@ -354,6 +346,8 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         protected void OnImportMethodicExecute(object obj)
         {
+            MethodicImport.ImportMethodic();
+            methodics.Refresh();
         }
 
         #endregion
@@ -373,7 +367,7 @@ namespace MethodicConstructor.ViewModel
                 {
                     // Id is copied to a local because methodic is reassigned on the next line. The
                     // lambda must not capture that variable.
-                    int methodicId = methodic.Id;
+                    long methodicId = methodic.Id;
                     methodic = Methodic.SingleOrNew(o => o.Id == methodicId);
                 }
                 vmMethodicEdit methodicEdit = new vmMethodicEdit(methodic);

@@ -8,7 +8,6 @@ using DataAccess;
 using DataAccess.Entities;
 using Utilities.MVVM;
 using DeviceDriverLib;
-using CommonLib.Exceptions;
 using CommonLib;
 
 namespace MethodicConstructor.ViewModel
@@ -62,7 +61,9 @@ namespace MethodicConstructor.ViewModel
             set
             {
                 reactionMix = value;
-                Channels.Clear();
+                // Removed one by one, so that subscribers learn which channels leave.
+                while (Channels.Count > 0)
+                    Channels.RemoveAt(Channels.Count - 1);
                 // The mix must not be null, because its Channels are enumerated unconditionally.
                 foreach (ChannelDescription ch in reactionMix.Channels)
                 {

@@ -2,6 +2,7 @@ using DataAccess.Entities;
 using DeviceDriverLib;
 using MethodicDescriptionLib;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -120,7 +121,8 @@ namespace MethodicConstructor.ViewModel
             vmAvailableValue value;
             // Items that are not vmAvailableValue are skipped. Each removed row also removes its
             // description from the model.
-            foreach (var row in valuesToRemove)
+            // A copy is walked, because the rows leave the grid selection they come from.
+            foreach (var row in valuesToRemove.Cast<object>().ToList())
             {
                 value = row as vmAvailableValue;
                 if (value != null) {

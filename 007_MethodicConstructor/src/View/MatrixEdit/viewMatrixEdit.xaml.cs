@@ -7,17 +7,16 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using Microsoft.Windows.Controls;
+using DataGridTextColumn = Microsoft.Windows.Controls.DataGridTextColumn;
+using DataGridTemplateColumn = Microsoft.Windows.Controls.DataGridTemplateColumn;
 using MethodicConstructor.View.MatrixEdit.ErrorMessageEditBox;
 using MethodicConstructor.ViewModel.MatrixEdit;
 using MethodicDescriptionLib;
-using MethodicDescriptionLib.CommonContainers;
 using DataAccess.Entities;
 using DataAccess.Providers;
 using DeviceDriverLib;
 using Utilities;
 using Utilities.MVVM;
-using Utilities.DataTypes;
-using Utilities.Extensions;
 using CommonLib;
 using ResourceLibrary;
 namespace MethodicConstructor.View.MatrixEdit
@@ -144,7 +143,7 @@ namespace MethodicConstructor.View.MatrixEdit
                                 FrameworkElementFactory valCell;
                                 // Enum results show one value. Other types show TestValue1 in
                                 // green, " / ", then TestValue2 in blue.
-                                if (column.ColumnDescription.Test.TestType == E_ValueType.ENUM)
+                                if (column.ColumnDescription.Test.TestType == E_ValueType.Enum)
                                 {
                                     valCell = new FrameworkElementFactory(typeof(TextBlock));
                                     var testValBinding = new Binding(string.Format("RecordResValues[{0}].TestValue1", column.Index));
@@ -222,24 +221,24 @@ namespace MethodicConstructor.View.MatrixEdit
                                 cell.VisualTree.AppendChild(isErrorCell);
                                 cell.VisualTree.AppendChild(valCell);
 
-                                // Only LINE and ENUM tests get an editor. Other test types keep an
+                                // Only String and Enum tests get an editor. Other test types keep an
                                 // empty editing template.
                                 switch (column.ColumnDescription.Test.TestType)
                                 {
-                                    case E_ValueType.LINE:
+                                    case E_ValueType.String:
                                         cellEdit.VisualTree = new FrameworkElementFactory(typeof(ControlLibrary.SpecialControls.LocalizationTextBox));
                                         // LocalizationTextBox is given a path string rather than a
                                         // binding, for example "RecordResValues[1].TestValue".
                                         cellEdit.VisualTree.SetValue(ControlLibrary.SpecialControls.LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue", column.Index));
                                         break;
-                                    case E_ValueType.ENUM:
+                                    case E_ValueType.Enum:
                                         cellEdit.VisualTree = new FrameworkElementFactory(typeof(ComboBox));
                                         // The choices come from the column's test, reached through
                                         // the result value, and the selection is written to
                                         // AvailableValue.
                                         var binding = new Binding(string.Format("RecordResValues[{0}].MatrixResultColumn.Test.AvailableValues", column.Index));
                                         cellEdit.VisualTree.SetBinding(ComboBox.ItemsSourceProperty, binding);
-                                        cellEdit.VisualTree.SetValue(ComboBox.DisplayMemberPathProperty, "Value");
+                                        cellEdit.VisualTree.SetValue(ComboBox.DisplayMemberPathProperty, "Value1");
                                         binding = new Binding(string.Format("RecordResValues[{0}].AvailableValue", column.Index));
                                         cellEdit.VisualTree.SetBinding(ComboBox.SelectedItemProperty, binding);
                                         break;
@@ -257,6 +256,30 @@ namespace MethodicConstructor.View.MatrixEdit
         protected static string srcHeaderTemplateXaml = @"<DataTemplate xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xmlns:x=""http://schemas.microsoft.com/winfx/2006/xaml""><Grid><Grid.RowDefinitions><RowDefinition Height=""Auto"" /><RowDefinition Height=""Auto"" /><RowDefinition Height=""Auto"" /></Grid.RowDefinitions><Grid.ColumnDefinitions><ColumnDefinition Width=""Auto"" /><ColumnDefinition Width=""Auto"" /></Grid.ColumnDefinitions><TextBlock Grid.Column=""0"" Grid.Row=""0"" Grid.ColumnSpan=""2"" TextWrapping=""Wrap"" Text=""{Binding}"" /><TextBlock Grid.Column=""0"" Grid.Row=""1"" Text=""Порог +"" /><TextBlock Grid.Column=""0"" Grid.Row=""2"" Text=""Порог -"" /><TextBox Grid.Column=""1"" Grid.Row=""1"" Width=""70"" /><TextBox Grid.Column=""1"" Grid.Row=""2"" Width=""70"" /></Grid></DataTemplate>";
 
         #endregion
+        /// <summary>
+        /// Moves the double-clicked candidate test into the matrix.
+        /// </summary>
+        private void lbBiomaterialTests_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            MatrixBiomaterialTestDescription test = lbBiomaterialTests.SelectedItem as MatrixBiomaterialTestDescription;
+            if (_vmReagent == null || _vmReagent.Matrix == null || test == null)
+                return;
+            _vmReagent.BiomaterialTestsForChoose.Remove(test);
+            _vmReagent.Matrix.BiomaterialTests.Add(test);
+        }
+
+        /// <summary>
+        /// Moves the double-clicked matrix test back to the candidates.
+        /// </summary>
+        private void lbMatrixTests_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            MatrixBiomaterialTestDescription test = lbMatrixTests.SelectedItem as MatrixBiomaterialTestDescription;
+            if (_vmReagent == null || _vmReagent.Matrix == null || test == null)
+                return;
+            _vmReagent.Matrix.BiomaterialTests.Remove(test);
+            _vmReagent.BiomaterialTestsForChoose.Add(test);
+        }
+
         private void expMainProps_Expanded(object sender, RoutedEventArgs e)
         {
             splitMainProps.Visibility = Visibility.Visible;

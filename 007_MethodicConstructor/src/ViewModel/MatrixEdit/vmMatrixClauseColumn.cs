@@ -2,7 +2,6 @@ using System;
 using DataAccess.Entities;
 using Utilities.MVVM;
 using MethodicDescriptionLib;
-using MethodicCreationLib.LocalizerStrings;
 using DataAccess.Enums;
 using Wintellect.PowerCollections;
 using System.ComponentModel;

@@ -74,7 +74,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
 
                 switch (sourceType)
                 {
-                    case DataAccess.Enums.E_MatrixSourceType.Измеряемое_значение:
+                    case DataAccess.Enums.E_MatrixSourceType.Device:
                         // Without a component group or device info the list stays empty.
                         if (parentMethodic.MethodicCmptGroup != null && parentMethodic.MethodicCmptGroup.DeviceInfo != null)
                         {
@@ -83,8 +83,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             foreach (var v in parentMethodic.MethodicCmptGroup.DeviceInfo.MeasuredValuesForRun)
                             {
                                 DeviceDriverLib.DeviceMeasuredValueDescription measuredValue = v;
-                                if (measuredValue.ValueDimension == DeviceDriverLib.E_ValueDimension.Одиночные &&
-                                    measuredValue.ValueType == DeviceDriverLib.E_ValueType.Числовой)
+                                if (measuredValue.ValueDimension == DeviceDriverLib.E_ValueDimension.SingleValue &&
+                                    measuredValue.ValueType == DeviceDriverLib.E_ValueType.Numeric)
                                 {
                                     sourceValues.Add(measuredValue);
                                 }
@@ -92,36 +92,36 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             foreach (var v in parentMethodic.MethodicCmptGroup.DeviceInfo.MeasuredValuesForPoint)
                             {
                                 DeviceDriverLib.DeviceMeasuredValueDescription measuredValue = v;
-                                if (measuredValue.ValueDimension == DeviceDriverLib.E_ValueDimension.Одиночные &&
-                                    measuredValue.ValueType == DeviceDriverLib.E_ValueType.Числовой)
+                                if (measuredValue.ValueDimension == DeviceDriverLib.E_ValueDimension.SingleValue &&
+                                    measuredValue.ValueType == DeviceDriverLib.E_ValueType.Numeric)
                                 {
                                     sourceValues.Add(measuredValue);
                                 }
                             }
                         }
                         break;
-                    case DataAccess.Enums.E_MatrixSourceType.Полученный_параметр:
+                    case DataAccess.Enums.E_MatrixSourceType.CalculationFunction:
                         // With no calculation function the list stays empty.
                         if (parentMethodic.ResultCalculationFunction != null)
                         {
                             foreach (var v in parentMethodic.ResultCalculationFunction.CalculatedResults)
                             {
                                 // Only numeric calculated results are offered.
-                                if (v.ParameterType == DeviceDriverLib.E_ValueType.Числовой)
+                                if (v.ParameterType == DeviceDriverLib.E_ValueType.Numeric)
                                 {
                                     sourceValues.Add(v);
                                 }
                             }
                         }
                         break;
-                    case DataAccess.Enums.E_MatrixSourceType.Результат_теста:
+                    case DataAccess.Enums.E_MatrixSourceType.MethodicResult:
                         if (parentMethodic.Tests != null)
                         {
                             foreach (var v in parentMethodic.Tests)
                             {
                                 // Both discrete and numeric tests are offered.
-                                if (v.TestType == DeviceDriverLib.E_ValueType.Дискретный ||
-                                    v.TestType == DeviceDriverLib.E_ValueType.Числовой)
+                                if (v.TestType == DeviceDriverLib.E_ValueType.Enum ||
+                                    v.TestType == DeviceDriverLib.E_ValueType.Numeric)
                                     sourceValues.Add(v);
                             }
                         }

@@ -11,9 +11,6 @@ using MethodicConstructor.View;
 using MethodicConstructor.ViewModel;
 using MethodicConstructor.View.MatrixEdit;
 using CommonLib;
-using ResourceLib;
-using Utilities.Converters;
-using DataAccess.Filters;
 using Utilities.DataVirtualization;
 using DataAccess.Providers;
 using MethodicDescriptionLib;
@@ -22,7 +19,6 @@ using CalculationLib;
 using CalculationLib.MatrixAutoFill;
 using DataAccess.Enums;
 using DeviceDriverLib;
-using ResourceLib.ValueConverters;
 using System.Windows.Media;
 
 namespace MethodicConstructor.ViewModel.MatrixEdit
@@ -127,7 +123,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
         {
             ResultIntepretationMatrixSourceDescription src = new ResultIntepretationMatrixSourceDescription();
             vmMatrixSource vmSrc = new vmMatrixSource(methodic, src);
-            vmSrc.SourceType = E_MatrixSourceType.DEVICE;
+            vmSrc.SourceType = E_MatrixSourceType.Device;
 
             sourceData.Add(vmSrc);
             matrix.SourceData.Add(src);
@@ -265,10 +261,10 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 AddSrcColumns(srcData);
             }
 
-            // Only MAIN reagents get result columns.
+            // Only control reagents get result columns.
             foreach (ReagentDescription reagent in methodic.Reagents)
             {
-                if (reagent.Type == E_ReagentType.MAIN)
+                if (reagent.Type == E_ReagentType.Control)
                     AddResultColumns(reagent);
             }
 
@@ -314,17 +310,17 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     // default kind chosen by vmMatrixSource.
                     if (src.DeviceValue != null)
                     {
-                        vmSrc.SourceType = E_MatrixSourceType.DEVICE;
+                        vmSrc.SourceType = E_MatrixSourceType.Device;
                         vmSrc.SelectedValue = src.DeviceValue;
                     }
                     else if (src.ResultFunctionParameter != null)
                     {
-                        vmSrc.SourceType = E_MatrixSourceType.FUNCPARAM;
+                        vmSrc.SourceType = E_MatrixSourceType.CalculationFunction;
                         vmSrc.SelectedValue = src.ResultFunctionParameter;
                     }
                     else if (src.Test != null)
                     {
-                        vmSrc.SourceType = E_MatrixSourceType.TEST;
+                        vmSrc.SourceType = E_MatrixSourceType.MethodicResult;
                         vmSrc.SelectedValue = src.Test;
                     }
 
@@ -353,7 +349,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 Dictionary<long, int> resultDict = new Dictionary<long, int>();
                 foreach (ResultInterpretationMatrixResultColumnDescription column in matrix.ResultColumns)
                 {
-                    if (column.Test.TestType == E_ValueType.ENUM)
+                    if (column.Test.TestType == E_ValueType.Enum)
                     {
                         vmResultColumn = new vmMatrixResultColumn(this, column, autoFillFunctionsForEnumTest);
                     }
@@ -433,7 +429,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                 // Enum sources pass their value through the column's inverse
                                 // mapping; a value with no mapping leaves EnumValue unset.
                                 if (src.MatrixClauseColumn.MatrixSource.Test != null
-                                 && src.MatrixClauseColumn.MatrixSource.Test.TestType == E_ValueType.ENUM)
+                                 && src.MatrixClauseColumn.MatrixSource.Test.TestType == E_ValueType.Enum)
                                 {
                                     srcVal.StringValue = null;
                                     srcVal.Value = null;
@@ -510,7 +506,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
 
                             if (res != null)
                             {
-                                if (resultColumn.ColumnDescription.Test.TestType == E_ValueType.ENUM)
+                                if (resultColumn.ColumnDescription.Test.TestType == E_ValueType.Enum)
                                 {
                                     if (resultColumn.MatrixAutoFillValuesDict.ContainsKey(res.Value1))
                                     {
@@ -695,7 +691,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
 
                     if (res != null)
                     {
-                        if (column.ColumnDescription.Test.TestType == E_ValueType.ENUM)
+                        if (column.ColumnDescription.Test.TestType == E_ValueType.Enum)
                         {
                             // An enum result that has no mapping back to one of the test's
                             // available values leaves the cell unset.
@@ -810,7 +806,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             matrix.ResultColumns.Add(column);
 
             vmMatrixResultColumn resultColumn;
-            if (column.Test.TestType == E_ValueType.ENUM)
+            if (column.Test.TestType == E_ValueType.Enum)
                 resultColumn = new vmMatrixResultColumn(this, column, autoFillFunctionsForEnumTest);
             else
                 resultColumn = new vmMatrixResultColumn(this, column, autoFillFunctionsForStringTest);

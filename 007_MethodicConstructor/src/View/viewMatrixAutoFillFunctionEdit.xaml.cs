@@ -4,18 +4,20 @@ using ControlLibrary.DataGridExtensions.DataGridFilters;
 using System.Windows.Threading;
 using DataAccess;
 using DataAccess.Entities;
+
 using Microsoft.Windows.Controls;
-using Controls.CollectionViewSource;
-using Utilities.DataVirtualization;
+using MethodicConstructor.ViewModel.MatrixEdit;
+
 
 namespace MethodicConstructor.View
 {
-    public partial class viewBiomaterialList : UserControl
+    public partial class viewMatrixAutoFillFunctionEdit : UserControl
     {
         /// <summary>
-        /// The markup holds one FilteredDataGrid named dgRecords; this constructor only loads it.
+        /// The markup holds the record fields and a toolkit DataGrid named dgEnums, and the
+        /// code-behind adds no behaviour.
         /// </summary>
-        public viewBiomaterialList()
+        public viewMatrixAutoFillFunctionEdit()
         {
             InitializeComponent();
         }

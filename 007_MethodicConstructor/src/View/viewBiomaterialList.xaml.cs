@@ -4,21 +4,18 @@ using ControlLibrary.DataGridExtensions.DataGridFilters;
 using System.Windows.Threading;
 using DataAccess;
 using DataAccess.Entities;
-
-using Controls.DataGridComponents;
 using Microsoft.Windows.Controls;
-using MethodicConstructor.ViewModel.MatrixEdit;
-
+using Utilities.DataVirtualization;
 
 namespace MethodicConstructor.View
 {
-    public partial class viewMatrixAutoFillFunctionEdit : UserControl
+    public partial class viewBiomaterialList : UserControl
     {
         /// <summary>
-        /// The markup holds a single toolkit DataGrid named dgEnums, and the code-behind adds no
-        /// behaviour.
+        /// The markup holds the list commands and a FilteredDataGrid named dgRecords; this
+        /// constructor only loads it.
         /// </summary>
-        public viewMatrixAutoFillFunctionEdit()
+        public viewBiomaterialList()
         {
             InitializeComponent();
         }

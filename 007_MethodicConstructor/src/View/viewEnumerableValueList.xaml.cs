@@ -6,7 +6,8 @@ namespace MethodicConstructor.View
     public partial class viewEnumerableValueList : UserControl
     {
         /// <summary>
-        /// The markup is one FilteredDataGrid named dgEnums; nothing else happens here.
+        /// The markup is the list commands and a FilteredDataGrid named dgEnums; nothing else
+        /// happens here.
         /// </summary>
         public viewEnumerableValueList()
         {
