@@ -260,6 +260,7 @@ namespace MethodicConstructor
         public static void Main()
         {
             App app = new App();
+            app.DispatcherUnhandledException += CommonLib.ExceptionViewer.ExceptionHandler.CatchUnhandledExceptions;
             app.Run();
         }
     }

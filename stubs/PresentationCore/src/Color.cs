@@ -18,5 +18,23 @@ namespace System.Windows.Media
         public byte G { get; set; }
 
         public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b)
+        {
+            return new Color { A = a, R = r, G = g, B = b };
+        }
+
+        public static Color FromRgb(byte r, byte g, byte b)
+        {
+            return FromArgb(255, r, g, b);
+        }
+    }
+
+    /// <summary>
+    /// The named colours the code uses.
+    /// </summary>
+    public static class Colors
+    {
+        public static Color Black { get { return Color.FromRgb(0, 0, 0); } }
     }
 }
