@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows.Media;
 using System.Xml.Serialization;
 using ControlLibrary.DataGridExtensions.DataGridFilters.CollectionFilters;
 using ControlLibrary.DataGridExtensions.DataGridFilters.Filters;
@@ -69,8 +70,10 @@ namespace DataAccess.Tests
                 md.Tests.Add(test);
                 md.ChannelsSettings.Add(new ChannelSettingsDescription { ChannelName = "Green" + i, CalculationSettings = "<s" + i + "/>" });
                 md.FilterFunctionParameterValues.Add(new FilterFunctionParameterValueDescription { IdParameter = i + 1, ParameterValue = i + 0.5 });
-                // No graph components: the PresentationCore stand-in has no Colors (their default colour).
-                md.Graphs.Add(new GraphDescription { Name1 = "g" + i, Designation = "g" + i });
+                var graph = new GraphDescription { Name1 = "g" + i, Designation = "g" + i };
+                graph.Components.Add(new GraphComponentDescription { Name1 = "line" + i, Designation = "l" + i, Type = E_GraphComponentType.Line });
+                graph.Components.Add(new GraphComponentDescription { Name1 = "dots" + i, Designation = "d" + i, Type = E_GraphComponentType.Points, StrokeColor = Color.FromArgb(128, 0, (byte)(100 + i), 255) });
+                md.Graphs.Add(graph);
                 function.CalculatedResults.Add(new ResultCalculationFunctionResultDescription { Name1 = "p" + i, Designation = "p" + i, IsForEachPoint = i == 0 });
             }
             function.CalculatedTests.Add(md.Tests[1]);
@@ -146,12 +149,13 @@ namespace DataAccess.Tests
             Assert.Equal(Xml(md), Xml(loaded));
             Assert.Equal(Links(md), Links(loaded));
 
-            // An edit that uploads no file, moves a source from a test to a device value and drops a channel.
+            // An edit that uploads no file, moves a source from a test to a device value, drops a channel and a graph component.
             loaded.Name2 = "изменена";
             loaded.ResultCalculationFunction.FileName = code.Name;
             loaded.Matrixes[0].SourceData[0].DeviceValue = loaded.MethodicCmptGroup.DeviceInfo.MeasuredValuesForPoint[1];
             loaded.Matrixes[0].SourceData[0].Test = null;
             loaded.ReactionMixes[0].Channels.RemoveAt(0);
+            loaded.Graphs[0].Components.RemoveAt(0);
             Store.SaveMethodic(loaded, null, null, false);
 
             MethodicDescription edited = Store.LoadMethodic(id);
@@ -176,6 +180,7 @@ namespace DataAccess.Tests
             checks["Methodic.Id"] = new[] { md.Id };
             checks["Channel.IdReactionMix"] = md.ReactionMixes.Select(o => o.Id);
             checks["TestAvailableValue.IdTest"] = md.Tests.Select(o => o.Id);
+            checks["GraphComponent.IdGraph"] = md.Graphs.Select(o => o.Id);
             checks["ResultFunctionParameter.IdResultCalculationFunction"] = new[] { (md.ResultCalculationFunction ?? new ResultCalculationFunctionDescription()).Id };
             foreach (string table in new[] { "MatrixRecord", "MatrixSource", "MatrixResultColumn", "MatrixBiomaterial" })
                 checks[table + ".IdMatrix"] = matrices.Select(o => o.Id);
@@ -217,7 +222,7 @@ namespace DataAccess.Tests
             Store.SaveMethodic(md, null, null, false);
             Assert.Equal(new string[0], Rows(removed).Where(kv => kv.Value > 0).Select(kv => kv.Key));
             var kept = Rows(md);
-            Assert.Equal(new long[] { 2, 1, 2 }, new[] { kept["TestAvailableValue.IdTest"], kept["Graph.IdMethodic"], kept["Channel.IdReactionMix"] });
+            Assert.Equal(new long[] { 2, 1, 2, 2 }, new[] { kept["TestAvailableValue.IdTest"], kept["Graph.IdMethodic"], kept["GraphComponent.IdGraph"], kept["Channel.IdReactionMix"] });
 
             MethodicManager.Remove(Methodic.SingleOrDefault(o => o.Id == md.Id));
 

@@ -70,8 +70,10 @@ namespace MethodicConstructor.Tests
             m.ResultCalculationFunction.CalculatedResults.Add(new ResultCalculationFunctionResultDescription { Designation = "Eff", ParameterType = E_ValueType.Enum, IsForEachSample = true, IsForEachPoint = true, IsForEachChannel = true });
             m.ResultCalculationFunction.CalculatedResults.Add(new ResultCalculationFunctionResultDescription { Designation = "Run", ParameterType = E_ValueType.Numeric });
 
-            // A graph component can't be built under Mono (its colour needs WPF), so the graph is empty.
-            m.Graphs.Add(new GraphDescription { Designation = "G" });
+            GraphDescription graph = new GraphDescription { Designation = "G" };
+            foreach (E_GraphComponentType type in Enum.GetValues(typeof(E_GraphComponentType)))
+                graph.Components.Add(new GraphComponentDescription { Designation = type.ToString(), Type = type });
+            m.Graphs.Add(graph);
             return m;
         }
 
@@ -93,6 +95,10 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Public Res As ResTestResult = New ResTestResult", calculator);
             Assert.Contains("Public Result As ResAvailableValues", calculator);
             Assert.Contains("Public G As GData = New GData", calculator);
+            Assert.Contains("Public Point As GraphPoint = New GraphPoint", calculator);
+            Assert.Contains("Public Line As GraphLine = New GraphLine", calculator);
+            Assert.Contains("Public Polygone As GraphPolyline = New GraphPolyline", calculator);
+            Assert.Contains("Public Points As GraphPoints = New GraphPoints", calculator);
             Assert.Contains("Public Eff As String", calculator);
             Assert.Contains("Public OldCalibratorResults As OldCalibratorsData", calculator);
             Assert.Contains("Public Function ExecuteCalculate(ByVal SerieValues As SerieData, ByVal ConstValues As ConstData, ByVal SrcRunResults As RunResultsData, ByVal ProcessedRunResults As RunResultsData, ByVal FilteredRunResults As RunResultsData) As EndResultsData", calculator);
@@ -102,6 +108,7 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Dim endResults = ExecuteCalculate(serieValues, constValues, srcRunResults, processedRunResults, filteredRunResults)", generated);
             Assert.Contains("Case ResAvailableValues.Pos", generated);
             Assert.Contains("If sample.Biomaterial = \"Blood\" Then", generated);
+            Assert.Contains("resContext.Graphs(\"G\").Components.Add(\"Points\", endResults.Graphs.G.Points)", generated);
         }
 
         [Fact]

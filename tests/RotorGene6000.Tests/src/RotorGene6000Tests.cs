@@ -31,14 +31,14 @@ namespace RotorGene6000.Tests
         }
 
         /// <summary>
-        /// A run file with the parser's element names: tube 1 a sample, tube 2 empty, tube 3 a control,
-        /// one Green channel with a reading for each non-empty tube.
+        /// A run file with the parser's element names: tube 1 a sample coloured 0x563412 (BBGGRR), tube 2
+        /// empty, tube 3 a control without a colour, one Green channel with a reading for each non-empty tube.
         /// </summary>
         private string WriteRun(string name, string root = "Experiment")
         {
             Func<int, string, int, XElement> sample = (pos, n, type) => new XElement("Sample",
                 new XElement("ID", pos), new XElement("Name", n), new XElement("Type", type),
-                new XElement("Selected", "False"), new XElement("TubePosition", pos));
+                new XElement("Selected", "False"), new XElement("TubePosition", pos), pos == 1 ? new XElement("Color", 0x563412) : null);
             var doc = new XElement(root,
                 new XElement("Rotor", 2),
                 new XElement("Samples", new XElement("Page", new XElement("Name", "Page 1"),
@@ -95,6 +95,8 @@ namespace RotorGene6000.Tests
             RunInfo info = model.GetSrcRunResults(WriteRun("run.rex"));
             Assert.Equal(new[] { 1, 3 }, info.Points.Select(o => o.Position));
             Assert.Equal(E_PointType.Control, info.Points[1].PointType);
+            Assert.Equal(new byte[] { 255, 0x12, 0x34, 0x56, 0, 0 }, new[] { info.Points[0].Color.A, info.Points[0].Color.R, info.Points[0].Color.G,
+                info.Points[0].Color.B, info.Points[1].Color.A, info.Points[1].Color.R });
             Assert.Equal(new double[] { 20, 20, 20, 20, 20, 21, 22, 23, 24, 25 },
                          (double[])info.Points[1].PointResults.Channels["Green"].Values["FluorescenceValues"]);
         }
