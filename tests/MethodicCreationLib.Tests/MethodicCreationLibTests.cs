@@ -51,7 +51,7 @@ namespace MethodicCreationLib.Tests
             Assert.Equal(1, Channel.SingleOrDefault(o => o.IdReactionMix == mix.Id && o.Name == "X").CalibrationPriority);
         }
 
-        /// <summary>J11/J14: a methodic with two tests, a matrix and a print template goes to a .mca file and back into the database as a new methodic.</summary>
+        /// <summary>J11/J14: a methodic with two tests, two matrices, a filter function and a print template goes to a .mca file and back into the database as a new methodic.</summary>
         [Fact]
         public void ExportedMethodicIsImportedAsANewMethodic()
         {
@@ -73,26 +73,42 @@ namespace MethodicCreationLib.Tests
             var t2 = new TestDescription { Name1 = "T2", Designation = "T2", TestType = E_ValueType.Enum };
             var available = new EnumerableValueDescription { Id = value.Id, Value1 = value.Value1, Value2 = value.Value2, Designation = "+" };
             t2.AvailableValues.Add(available);
-            var source = new ResultIntepretationMatrixSourceDescription { Test = t1 };
-            var clauseColumn = new ResultInterpretationMatrixClauseColumnDescription { MatrixSource = source, ReactionMix = mix, Channel = channel };
-            var resultColumn = new ResultInterpretationMatrixResultColumnDescription { Test = t2 };
-            var record = new ResultInterpretationMatrixRecordDescription();
-            record.RecordClauseValues.Add(new ResultInterpretationMatrixClauseValueDescription { MatrixClauseColumn = clauseColumn, ClauseValue = "+" });
-            record.RecordResultValues.Add(new ResultInterpretationMatrixResultValueDescription { MatrixResultColumn = resultColumn, AvailableValue = available, TestValue1 = "Обнаружено" });
-            var matrix = new ResultInterpretationMatrixDescription { Name = "matrix" };
-            matrix.SourceData.Add(source);
-            matrix.ClauseColumns.Add(clauseColumn);
-            matrix.ResultColumns.Add(resultColumn);
-            matrix.Records.Add(record);
             var md = new MethodicDescription { Name1 = name, MethodicGroup = Export.LoadMethodicGroup(group), MethodicCmptGroup = Export.LoadMethodicCmptGroup(cmptGroup) };
+            foreach (string matrixName in new[] { "matrix1", "matrix2" })
+            {
+                var source = new ResultIntepretationMatrixSourceDescription { Test = t1 };
+                var clauseColumn = new ResultInterpretationMatrixClauseColumnDescription { MatrixSource = source, ReactionMix = mix, Channel = channel };
+                var resultColumn = new ResultInterpretationMatrixResultColumnDescription { Test = t2 };
+                var record = new ResultInterpretationMatrixRecordDescription();
+                record.RecordClauseValues.Add(new ResultInterpretationMatrixClauseValueDescription { MatrixClauseColumn = clauseColumn, ClauseValue = "+" });
+                record.RecordResultValues.Add(new ResultInterpretationMatrixResultValueDescription { MatrixResultColumn = resultColumn, AvailableValue = available, TestValue1 = "Обнаружено" });
+                var matrix = new ResultInterpretationMatrixDescription { Name = matrixName };
+                matrix.SourceData.Add(source);
+                matrix.ClauseColumns.Add(clauseColumn);
+                matrix.ResultColumns.Add(resultColumn);
+                matrix.Records.Add(record);
+                md.Matrixes.Add(matrix);
+            }
+            // A filter function whose file is stored on the file server as the program stores it.
+            var filterFunction = new FilterFunction { Name = name, DeviceModelName = "Rotor-Gene 6000", ExePath = name + ".dll", ClassPath = "F" };
+            filterFunction.Save();
+            var parameter = new FilterFunctionParameter { IdFilterFunction = filterFunction.Id, Name = "p", Designation = "p" };
+            parameter.Save();
+            string dllPath = Path.Combine(Path.GetTempPath(), name + ".dll");
+            File.WriteAllText(dllPath, "filter function");
+            ResourceProvider.SaveFiles(filterFunction, new[] { dllPath });
+            filterFunction.Save();
+            md.IdFilterFunction = filterFunction.Id;
+            md.FilterFunctionParameterValues.Add(new FilterFunctionParameterValueDescription { IdParameter = parameter.Id, ParameterValue = 1.5 });
             md.ReactionMixes.Add(mix);
             md.Tests.Add(t1);
             md.Tests.Add(t2);
-            md.Matrixes.Add(matrix);
             long id = Export.SaveMethodic(md, idTemplate, null, false);
 
             string file = Path.Combine(Path.GetTempPath(), name + ".mca");
             Assert.True(MethodicExport.ExportMethodic(Methodic.SingleOrDefault(o => o.Id == id), file));
+            filterFunction.Name = Marker();
+            filterFunction.Save();
             long importedId = MethodicImport.ImportMethodic(file);
 
             Assert.NotEqual(id, importedId);
@@ -101,12 +117,24 @@ namespace MethodicCreationLib.Tests
             Assert.Equal(group.Id, imported.MethodicGroup.Id);
             Assert.Equal(new[] { "T1", "T2" }, imported.Tests.Select(o => o.Name1).OrderBy(o => o));
             Assert.DoesNotContain(imported.Tests, o => o.Id == t1.Id || o.Id == t2.Id);
-            ResultInterpretationMatrixDescription importedMatrix = imported.Matrixes.Single();
-            Assert.Equal("T1", importedMatrix.ClauseColumns.Single().MatrixSource.Test.Name1);
-            Assert.Equal("A", importedMatrix.ClauseColumns.Single().Channel.Name);
-            Assert.Equal("T2", importedMatrix.ResultColumns.Single().Test.Name1);
-            Assert.Equal("+", importedMatrix.Records.Single().RecordClauseValues.Single().ClauseValue);
-            Assert.Equal("Обнаружено", importedMatrix.Records.Single().RecordResultValues.Single().AvailableValue.Value1);
+            Assert.Equal(new[] { "matrix1", "matrix2" }, imported.Matrixes.Select(o => o.Name).OrderBy(o => o));
+            foreach (ResultInterpretationMatrixDescription importedMatrix in imported.Matrixes)
+            {
+                Assert.Equal("T1", importedMatrix.ClauseColumns.Single().MatrixSource.Test.Name1);
+                Assert.Equal("A", importedMatrix.ClauseColumns.Single().Channel.Name);
+                Assert.Equal("T2", importedMatrix.ResultColumns.Single().Test.Name1);
+                Assert.Equal("+", importedMatrix.Records.Single().RecordClauseValues.Single().ClauseValue);
+                Assert.Equal("Обнаружено", importedMatrix.Records.Single().RecordResultValues.Single().AvailableValue.Value1);
+            }
+
+            // The filter function, gone by its name from the database, comes back with its parameter value and file.
+            FilterFunction importedFunction = FilterFunction.SingleOrDefault(o => o.Id == imported.IdFilterFunction.Value);
+            Assert.Equal(name, importedFunction.Name);
+            FilterFunctionParameter importedParameter = importedFunction.FilterFunctionParameters.ToList().Single();
+            Assert.Equal(importedParameter.Id, imported.FilterFunctionParameterValues.Single().IdParameter);
+            string folder = Path.Combine(Path.GetTempPath(), Marker());
+            ResourceProvider.GetFiles(folder, importedFunction);
+            Assert.Equal("filter function", File.ReadAllText(Path.Combine(folder, name + ".dll")));
 
             var printTemplate = new MemoryStream();
             ResourceProvider.GetFile(printTemplate, Methodic.SingleOrDefault(o => o.Id == importedId));

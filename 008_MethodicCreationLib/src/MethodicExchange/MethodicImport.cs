@@ -318,13 +318,14 @@ namespace MethodicCreationLib.MethodicExchange
                         ExePath = ffd.ExePath
                     };
 
+                    // The entry holds the function's files as the file server stores them (one pack), so it goes back as it is.
                     string filePath = Path.Combine(tempFolder, String.IsNullOrEmpty(ffd.ExePath) ? idName : ffd.ExePath);
                     using (Stream src = ffArchive.GetInputStream(ffArchive.GetEntry(idName)))
                     using (FileStream dst = new FileStream(filePath, FileMode.Create))
                     {
                         src.CopyTo(dst);
                     }
-                    ResourceProvider.SaveFiles(filterFunction, new[] { filePath });
+                    ResourceProvider.SaveFile(filterFunction, filePath);
                     filterFunction.Save();
 
                     foreach (FilterFunctionParameterDescription pd in ffd.Parameters)

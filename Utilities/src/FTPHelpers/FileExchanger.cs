@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.Linq;
+using System.IO.Compression;
 using System.Net;
 
 namespace Utilities.FTPHelpers
 {
     /// <summary>
     /// Обмен файлами с файловым сервером по FTP (FtpWebRequest). Один файл хранится на сервере под
-    /// именем remoteName, набор файлов - в папке remoteName. Адрес, порт и учётная запись берутся из
+    /// именем remoteName, набор файлов - одним zip-архивом под именем remoteName. Адрес, порт и учётная запись берутся из
     /// appSettings конфигурации запущенной программы: FtpHost, FtpPort (по умолчанию 21), FtpUser,
     /// FtpPassword.
     /// </summary>
@@ -68,24 +68,29 @@ namespace Utilities.FTPHelpers
             }
         }
 
-        /// <summary> Отправляет содержимое потока в файл remoteName, заменяя прежний файл или папку </summary>
+        /// <summary> Отправляет содержимое потока в файл remoteName, заменяя прежний </summary>
         public static void SendFile(Stream file, string remoteName)
         {
-            TryDelete(remoteName);
             Upload(file, remoteName);
         }
 
-        /// <summary> Отправляет файлы в папку remoteName, заменяя её прежнее содержимое </summary>
+        /// <summary>
+        /// Отправляет набор файлов одним файлом remoteName (zip-архив файлов без папок), заменяя прежний;
+        /// ReceiveFile получает его как есть, ReceiveFiles распаковывает
+        /// </summary>
         public static void SendFiles(IEnumerable<string> filesPathes, string remoteName)
         {
-            TryDelete(remoteName);
-            Execute(remoteName, WebRequestMethods.Ftp.MakeDirectory);
-            foreach (string filePath in filesPathes)
+            using (MemoryStream pack = new MemoryStream())
             {
-                using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read))
+                using (ZipArchive archive = new ZipArchive(pack, ZipArchiveMode.Create, true))
                 {
-                    Upload(file, remoteName + "/" + Path.GetFileName(filePath));
+                    foreach (string filePath in filesPathes)
+                    {
+                        archive.CreateEntryFromFile(filePath, Path.GetFileName(filePath));
+                    }
                 }
+                pack.Position = 0;
+                SendFile(pack, remoteName);
             }
         }
 
@@ -103,67 +108,32 @@ namespace Utilities.FTPHelpers
             }
         }
 
-        /// <summary> Копирует все файлы папки remoteName в локальную папку </summary>
+        /// <summary> Распаковывает в локальную папку набор файлов, отправленный SendFiles под именем remoteName </summary>
         public static void ReceiveFiles(string remoteName, string folderPath)
         {
             Directory.CreateDirectory(folderPath);
-            foreach (string name in ListFiles(remoteName))
+            using (MemoryStream pack = new MemoryStream())
             {
-                using (FileStream file = new FileStream(Path.Combine(folderPath, name), FileMode.Create))
+                ReceiveFile(remoteName, pack);
+                pack.Position = 0;
+                using (ZipArchive archive = new ZipArchive(pack, ZipArchiveMode.Read))
                 {
-                    ReceiveFile(remoteName + "/" + name, file);
+                    foreach (ZipArchiveEntry entry in archive.Entries)
+                    {
+                        entry.ExtractToFile(Path.Combine(folderPath, entry.Name), true);
+                    }
                 }
             }
-        }
-
-        private static List<string> ListFiles(string remoteName)
-        {
-            var names = new List<string>();
-            using (WebResponse response = CreateRequest(remoteName + "/", WebRequestMethods.Ftp.ListDirectory).GetResponse())
-            using (var reader = new StreamReader(response.GetResponseStream()))
-            {
-                string line;
-                while ((line = reader.ReadLine()) != null)
-                {
-                    if (line.Trim().Length != 0)
-                        names.Add(Path.GetFileName(line.Trim()));
-                }
-            }
-            return names;
         }
 
         #endregion
 
         #region Delete
 
-        /// <summary> Удаляет файл или папку remoteName вместе с её файлами </summary>
+        /// <summary> Удаляет файл remoteName </summary>
         public static void DeleteFile(string remoteName)
         {
-            try
-            {
-                Execute(remoteName, WebRequestMethods.Ftp.DeleteFile);
-            }
-            catch (WebException)
-            {
-                // Не файл: удаляется папка с набором файлов
-                foreach (string name in ListFiles(remoteName))
-                {
-                    Execute(remoteName + "/" + name, WebRequestMethods.Ftp.DeleteFile);
-                }
-                Execute(remoteName, WebRequestMethods.Ftp.RemoveDirectory);
-            }
-        }
-
-        private static void TryDelete(string remoteName)
-        {
-            try
-            {
-                DeleteFile(remoteName);
-            }
-            catch (WebException)
-            {
-                // На сервере ещё нет ни файла, ни папки с таким именем
-            }
+            Execute(remoteName, WebRequestMethods.Ftp.DeleteFile);
         }
 
         #endregion
