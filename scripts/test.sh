@@ -9,4 +9,7 @@ if [ -f scripts/services.sh ]; then
 fi
 dotnet build Backend.sln -nologo -v q
 # One test project at a time: the data tests of several projects share the database.
-dotnet test Backend.sln --no-build -nologo -m:1
+log="$(mktemp)"
+dotnet test Backend.sln --no-build -nologo -m:1 | tee "$log"
+grep -oE 'Failed: +[0-9]+, Passed: +[0-9]+' "$log" | awk '{ f += $2; p += $4 } END { printf "%d passed, %d failed\n", p, f }'
+rm -f "$log"
