@@ -2607,11 +2607,13 @@ namespace MethodicConstructor.ViewModel
                         }
                     }
 
-                    long? resultCalcFunctionId = null;
-                    long? printTemplateId = null;
+                    // A copy points at the stored files it was loaded with, so their ids are passed
+                    // even when unchanged; a new or changed file is uploaded below and its id replaces it.
+                    long? resultCalcFunctionId = (saveAsNew && !resultCalculationFunction.IsNew()) ? resultCalculationFunction.Id : (long?)null;
+                    long? printTemplateId = (saveAsNew && !printTemplate.IsNew()) ? printTemplate.Id : (long?)null;
                     // A resource file is uploaded only when it has a name and is new or changed.
-                    // Otherwise its id stays null, which is what SaveMethodic receives for an
-                    // unchanged resource.
+                    // Otherwise, on a plain save, its id stays null, which is what SaveMethodic
+                    // receives for an unchanged resource.
                     if (!string.IsNullOrEmpty(printTemplate.Name) && (printTemplate.IsNew() || printTemplate.IsDirty()))
                     {
                         printTemplateId = DataAccess.Providers.ResourceProvider.SaveFilesFromResource(printTemplate);
