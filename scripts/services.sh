@@ -52,7 +52,7 @@ done
 /usr/bin/python3 -c 'import pyftpdlib' 2>/dev/null || { echo "services.sh: pyftpdlib missing (apt-get install python3-pyftpdlib)" >&2; exit 1; }
 MARIADBD="$(command -v mariadbd || echo /usr/sbin/mariadbd)"
 
-mkdir -p "$DIR" "$FTPDIR"
+mkdir -p "$FTPDIR"
 
 # --- MariaDB -------------------------------------------------------------------------------------
 if [ ! -d "$DATADIR/mysql" ]; then

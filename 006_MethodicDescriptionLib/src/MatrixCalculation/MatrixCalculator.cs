@@ -494,7 +494,6 @@ namespace MethodicDescriptionLib.MatrixCalculation
             /// </summary>
             private void CalculateMatrix(MatrixCalculation matrixCalculation)
             {
-                Dictionary<long, string> sourceValues;
                 double? negativeThreasholdValue = null;
                 double? positiveThreasholdValue = null;
 
@@ -512,19 +511,7 @@ namespace MethodicDescriptionLib.MatrixCalculation
                     {
                         foreach (SampleCalculation sampleCalculation in this.samples)
                         {
-                            if (sampleCalculation.MatrixSourceValues.ContainsKey(matrixCalculation.Matrix.Id))
-                            {
-                                sourceValues = sampleCalculation.MatrixSourceValues[matrixCalculation.Matrix.Id];
-                            }
-                            else
-                            {
-                                // The per-matrix value map is created at the start of
-                                // CalculateMatrix; this only guards the lookup.
-                                sourceValues = new Dictionary<long, string>();
-                                sampleCalculation.MatrixSourceValues.Add(matrixCalculation.Matrix.Id, sourceValues);
-                            }
-
-                            FillDeviceValue(sourceValues, clauseColumn, sampleCalculation.MeasureContext, 
+                            FillDeviceValue(sampleCalculation.MatrixSourceValues[matrixCalculation.Matrix.Id], clauseColumn, sampleCalculation.MeasureContext, 
                                 negativeThreasholdValue, positiveThreasholdValue);
                         }
                     }

@@ -44,21 +44,9 @@ namespace Utilities.DataVirtualization
         public event NotifyCollectionChangedEventHandler CollectionChanged;
         public event PropertyChangedEventHandler PropertyChanged;
 
-        /// <summary> Поставщик элементов </summary>
-        public IItemsProvider<T> ItemsProvider
-        {
-            get { return itemsProvider; }
-        }
-
         object IVirtualizingCollection.Provider
         {
             get { return itemsProvider; }
-        }
-
-        /// <summary> Размер страницы </summary>
-        public int PageSize
-        {
-            get { return pageSize; }
         }
 
         /// <summary> Количество элементов (запрашивается у поставщика при первом обращении) </summary>

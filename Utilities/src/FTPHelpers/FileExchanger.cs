@@ -45,33 +45,21 @@ namespace Utilities.FTPHelpers
             return request;
         }
 
-        private static void Execute(string remotePath, string method)
-        {
-            using (CreateRequest(remotePath, method).GetResponse())
-            {
-            }
-        }
-
         #endregion
 
         #region Send
 
-        private static void Upload(Stream source, string remotePath)
+        /// <summary> Отправляет содержимое потока в файл remoteName, заменяя прежний </summary>
+        public static void SendFile(Stream file, string remoteName)
         {
-            FtpWebRequest request = CreateRequest(remotePath, WebRequestMethods.Ftp.UploadFile);
+            FtpWebRequest request = CreateRequest(remoteName, WebRequestMethods.Ftp.UploadFile);
             using (Stream destination = request.GetRequestStream())
             {
-                source.CopyTo(destination);
+                file.CopyTo(destination);
             }
             using (request.GetResponse())
             {
             }
-        }
-
-        /// <summary> Отправляет содержимое потока в файл remoteName, заменяя прежний </summary>
-        public static void SendFile(Stream file, string remoteName)
-        {
-            Upload(file, remoteName);
         }
 
         /// <summary>
@@ -133,7 +121,9 @@ namespace Utilities.FTPHelpers
         /// <summary> Удаляет файл remoteName </summary>
         public static void DeleteFile(string remoteName)
         {
-            Execute(remoteName, WebRequestMethods.Ftp.DeleteFile);
+            using (CreateRequest(remoteName, WebRequestMethods.Ftp.DeleteFile).GetResponse())
+            {
+            }
         }
 
         #endregion

@@ -10,7 +10,6 @@ namespace Utilities.MVVM
     public abstract class MultiViewWorkspace<TView> : WorkspaceViewModel, IMultiViewWorkspace
         where TView : FrameworkElement, new()
     {
-        private TView view;
         private FrameworkElement content;
         private readonly Stack<FrameworkElement> previousContents = new Stack<FrameworkElement>();
 
@@ -20,11 +19,7 @@ namespace Utilities.MVVM
             get
             {
                 if (content == null)
-                {
-                    view = new TView();
-                    view.DataContext = this;
-                    content = view;
-                }
+                    content = new TView { DataContext = this };
                 return content;
             }
         }

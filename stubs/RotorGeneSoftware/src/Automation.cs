@@ -79,8 +79,7 @@ namespace RotorGeneSoftware
             double firstCycle = analysis == null ? 1 : (ToNumber(analysis.Element("LeftThreshold")) ?? 1);
 
             // The n-th non-empty tube of the first page has the n-th reading of the channel.
-            XElement page = root.Element("Samples") == null ? null : root.Element("Samples").Element("Page");
-            var tubes = (page == null ? Enumerable.Empty<XElement>() : page.Elements("Sample"))
+            var tubes = Children(root, "Samples", "Page").Take(1).Elements("Sample")
                 .Where(o => ToNumber(o.Element("Type")) != 0).ToList();
             var readings = rawChannel.Elements("Reading").Select(ParseReading).ToList();
             var rows = new List<KeyValuePair<XElement, double[]>>();

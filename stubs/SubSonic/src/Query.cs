@@ -79,7 +79,6 @@ namespace SubSonic.Query
         {
             Condition = condition;
             ColumnName = columnName;
-            QualifiedColumnName = qualifiedColumnName;
             ConstructionFragment = constructionFragment;
             this.query = query;
         }
@@ -93,7 +92,6 @@ namespace SubSonic.Query
 
         internal ConstraintType Condition { get; private set; }
         internal string ColumnName { get; private set; }
-        internal string QualifiedColumnName { get; private set; }
         internal string ConstructionFragment { get; private set; }
         public Comparison Comparison { get; set; }
         internal object ParameterValue { get; private set; }
@@ -360,22 +358,16 @@ namespace SubSonic.Query
     /// <summary>UPDATE of the table of T (created by the generated helpers only).</summary>
     public class Update<T> where T : new()
     {
-        readonly IDataProvider provider;
-
         public Update(IDataProvider provider)
         {
-            this.provider = provider;
         }
     }
 
     /// <summary>INSERT builder (created by the generated helpers only).</summary>
     public class Insert
     {
-        readonly IDataProvider provider;
-
         public Insert(IDataProvider provider)
         {
-            this.provider = provider;
         }
     }
 

@@ -43,10 +43,7 @@ namespace SubSonic.Query
         /// <summary>A command with its own (closed) connection to the provider's database.</summary>
         public DbCommand ToDbCommand()
         {
-            var cmd = new MySqlCommand(CommandSql, new MySqlConnection(Provider.ConnectionString));
-            foreach (var p in parameters)
-                cmd.Parameters.AddWithValue(p.Key, p.Value);
-            return cmd;
+            return Sql.Prepare(this, new MySqlConnection(Provider.ConnectionString));
         }
     }
 
@@ -78,7 +75,7 @@ namespace SubSonic.Query
             return value;
         }
 
-        static MySqlCommand Prepare(QueryCommand query, MySqlConnection connection)
+        internal static MySqlCommand Prepare(QueryCommand query, MySqlConnection connection)
         {
             var cmd = new MySqlCommand(query.CommandSql, connection);
             foreach (var p in query.Parameters)
