@@ -1,9 +1,12 @@
+using System.ComponentModel;
+
 namespace MethodicDescriptionLib
 {
     /// <summary>
     /// Methodic status; stored in the database as int, in this order (E_MethodicStatusConverter
     /// gives the labels).
     /// </summary>
+    [TypeConverter(typeof(E_MethodicStatusTypeConverter))]
     public enum E_MethodicStatus
     {
         Draft,
@@ -19,6 +22,7 @@ namespace MethodicDescriptionLib
     /// <summary>
     /// Reagent type (E_ReagentTypeTypeConverter gives the labels).
     /// </summary>
+    [TypeConverter(typeof(E_ReagentTypeTypeConverter))]
     public enum E_ReagentType
     {
         Control,
@@ -36,6 +40,7 @@ namespace MethodicDescriptionLib
     /// <summary>
     /// Graph component kind (E_GraphComponentTypeTypeConverter gives the labels).
     /// </summary>
+    [TypeConverter(typeof(E_GraphComponentTypeTypeConverter))]
     public enum E_GraphComponentType
     {
         Point,
@@ -65,6 +70,7 @@ namespace MethodicDescriptionLib
     /// <summary>
     /// Source of a graph's values (E_GraphSourceTypeTypeConverter gives the labels).
     /// </summary>
+    [TypeConverter(typeof(E_GraphSourceTypeTypeConverter))]
     public enum E_GraphSourceType
     {
         Device,

@@ -133,6 +133,7 @@ namespace MethodicConstructor.ViewModel
           {
             EnumerableValue.Delete(o => o.Id == eValue.Id);
             this.enumerableValues.Remove(eValue);
+            this.editedRecords.Remove(eValue);
           }
         }
       }

@@ -140,6 +140,7 @@ namespace MethodicConstructor.ViewModel
 
     private void OnHelpExecute(object sender, ExecutedRoutedEventArgs e)
     {
+      MessageBox.Show(HelpContent, "Справка");
     }
     #endregion
 

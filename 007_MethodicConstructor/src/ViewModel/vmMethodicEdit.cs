@@ -456,7 +456,7 @@ namespace MethodicConstructor.ViewModel
             {
                 switch (e.PropertyName)
                 {
-                    case "Name":
+                    case "Name1":
                         OnPropertyChanged("DisplayName");
                         break;
                     // Changing the compatibility group switches the device model for every

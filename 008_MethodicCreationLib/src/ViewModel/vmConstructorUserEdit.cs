@@ -17,8 +17,8 @@ namespace MethodicCreationLib.ViewModel
 
         public override void Initialize(User record, string recordName)
         {
-            base.Initialize(record, recordName);
-
+            // The groups are filled first: base.Initialize hands the view its DataContext, and the
+            // view copies the selection at that moment.
             selectedGroups.Clear();
             if (record != null)
             {
@@ -27,6 +27,8 @@ namespace MethodicCreationLib.ViewModel
                     selectedGroups.Add(umg.MethodicGroup);
                 }
             }
+
+            base.Initialize(record, recordName);
         }
 
         protected override void OnSaveExecute(object obj)

@@ -32,7 +32,7 @@ namespace ControlLibrary.FileControls
             Button selectFiles = new Button { Content = "Файлы...", Style = SelectFilesButtonStyle };
             selectFiles.Click += delegate { SelectFiles(); };
             Button clear = new Button { Content = "Очистить", Style = ClearButtonStyle };
-            clear.Click += delegate { FileNames = null; };
+            clear.Click += delegate { FileNames = new List<string>(); };
 
             StackPanel buttons = new StackPanel { Orientation = Orientation.Horizontal };
             buttons.Children.Add(selectFolder);

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 
 namespace Utilities.MVVM
@@ -10,6 +12,26 @@ namespace Utilities.MVVM
         private readonly ObservableCollection<IMultiViewWorkspace> workspaces = new ObservableCollection<IMultiViewWorkspace>();
         private IMultiViewWorkspace activeWorkspace;
         private TView content;
+
+        protected WorkspaceManagerViewModel()
+        {
+            workspaces.CollectionChanged += (sender, e) =>
+            {
+                if (e.NewItems != null)
+                    foreach (IMultiViewWorkspace workspace in e.NewItems)
+                        workspace.RequestClose += Workspace_RequestClose;
+            };
+        }
+
+        /// <summary> Убирает рабочую область, которая просит закрыть её, и делает активной другую </summary>
+        private void Workspace_RequestClose(object sender, EventArgs e)
+        {
+            IMultiViewWorkspace workspace = (IMultiViewWorkspace)sender;
+            workspace.RequestClose -= Workspace_RequestClose;
+            workspaces.Remove(workspace);
+            if (activeWorkspace == workspace)
+                SetActiveWorkspace(workspaces.LastOrDefault());
+        }
 
         /// <summary> Открытые рабочие области </summary>
         public ObservableCollection<IMultiViewWorkspace> Workspaces

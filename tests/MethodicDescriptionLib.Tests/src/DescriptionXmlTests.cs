@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.IO;
 using Xunit;
 
@@ -35,6 +36,15 @@ namespace MethodicDescriptionLib.Tests
             MethodicPackage read = MethodicPackage.LoadFrom(path);
             Assert.Equal("M1", Assert.Single(read.ActiveMethodics).Code);
             Assert.Equal("5", Assert.Single(read.InactiveMethodicIds));
+        }
+
+        [Fact]
+        public void DescriptionEnums_ShowTheirConvertersLabels()
+        {
+            Assert.Equal("На доработку", TypeDescriptor.GetConverter(typeof(E_MethodicStatus)).ConvertToString(E_MethodicStatus.Repair));
+            Assert.Equal("Калибратор", TypeDescriptor.GetConverter(typeof(E_ReagentType)).ConvertToString(E_ReagentType.Calibrator));
+            Assert.Equal("Набор точек", TypeDescriptor.GetConverter(typeof(E_GraphComponentType)).ConvertToString(E_GraphComponentType.Points));
+            Assert.Equal("Серия реагентов", TypeDescriptor.GetConverter(typeof(E_GraphSourceType)).ConvertToString(E_GraphSourceType.SerieValues));
         }
     }
 }

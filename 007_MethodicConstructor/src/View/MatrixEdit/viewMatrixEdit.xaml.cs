@@ -55,6 +55,9 @@ namespace MethodicConstructor.View.MatrixEdit
                 if (_vmReagent != null)
                 {
                     ((ViewModelBase)_vmReagent).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(vm_PropertyChanged);
+                    // The view model fills its matrix before the view exists: build the columns for it now.
+                    if (_vmReagent.Matrix != null)
+                        vm_PropertyChanged(_vmReagent, new System.ComponentModel.PropertyChangedEventArgs("Matrix"));
                 }
             }
         }
