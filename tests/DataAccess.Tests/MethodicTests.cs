@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Media;
 using System.Xml.Serialization;
@@ -137,8 +138,10 @@ namespace DataAccess.Tests
         {
             string tag = Marker();
             MethodicDescription md = Build(tag);
-            var template = new Resource { Name = tag + ".dot" };
-            template.Save();
+            string templatePath = Path.Combine(Path.GetTempPath(), tag + ".dot");
+            File.WriteAllText(templatePath, "шаблон");
+            var template = new Resource { Name = templatePath };
+            ResourceProvider.SaveFilesFromResource(template);
             var code = new Resource { Name = tag + ".dll" };
             code.Save();
             md.PrintTemplateFileName = template.Name;
@@ -162,10 +165,18 @@ namespace DataAccess.Tests
             Assert.Equal(Xml(loaded), Xml(edited));
             Assert.Equal(Links(loaded), Links(edited));
 
-            // Save as a copy: every row again, under the copy's id.
-            long copy = Store.SaveMethodic(edited, null, null, true);
+            // Save as a copy: every row again, under the copy's id, with its own copy of the print template as the editor makes it.
+            long copy = Store.SaveMethodic(edited, ResourceProvider.CopyResource(template).Id, null, true);
             Assert.NotEqual(id, copy);
             Assert.Equal(Links(edited), Links(Store.LoadMethodic(copy)));
+
+            // Replacing the original's print template leaves the copy's as it was.
+            File.WriteAllText(templatePath, "другой шаблон");
+            template.Name = templatePath;
+            ResourceProvider.SaveFilesFromResource(template);
+            var copied = new MemoryStream();
+            ResourceProvider.GetFile(copied, Methodic.SingleOrDefault(o => o.Id == copy));
+            Assert.Equal("шаблон", Encoding.UTF8.GetString(copied.ToArray()));
 
             MethodicManager.Remove(Methodic.SingleOrDefault(o => o.Id == id));
             MethodicManager.Remove(Methodic.SingleOrDefault(o => o.Id == copy));
@@ -230,7 +241,7 @@ namespace DataAccess.Tests
         }
 
         /// <summary>Methodics named tag0..tag{n-1}, with the given statuses, for the list providers.</summary>
-        static void SaveMethodics(string tag, params MethodicStatus[] statuses)
+        static void SaveMethodics(string tag, params E_MethodicStatus[] statuses)
         {
             for (int i = 0; i < statuses.Length; i++)
                 new Methodic { Name1 = tag + i, Code = tag, Status = (int)statuses[i], LastStatusChangeDate = DateTime.Now }.Save();
@@ -248,16 +259,18 @@ namespace DataAccess.Tests
         public void ListProvidersPageCountSortAndFilterTheirRecords()
         {
             string tag = Marker();
-            SaveMethodics(tag, MethodicStatus.NotDone, MethodicStatus.Published, MethodicStatus.SentOnDispatch,
-                MethodicStatus.PassedConfirmation, MethodicStatus.Dispatched, MethodicStatus.DidNotPassConfirmation, MethodicStatus.NotDone);
+            // One methodic per status the programs store, named by its value.
+            SaveMethodics(tag, (E_MethodicStatus[])Enum.GetValues(typeof(E_MethodicStatus)));
 
-            // More matching rows than a page: each page holds its own rows.
+            // More matching rows than a page: each page holds its own rows. The developer's statuses
+            // are Draft, Complete, AtPublication and Repair.
             var forDev = new VirtualizingCollection<Methodic>(Filtered(new MethodicForDevItemsProvider(), tag, "Name1"), 2);
-            Assert.Equal(new[] { "6", "5", "4", "2", "0" }, Enumerable.Range(0, forDev.Count).Select(i => forDev[i].Name1.Substring(tag.Length)));
+            Assert.Equal(new[] { "5", "2", "1", "0" }, Enumerable.Range(0, forDev.Count).Select(i => forDev[i].Name1.Substring(tag.Length)));
 
+            // The publisher's: Analysing, Publicate, Repair, Publicated and Archive.
             var forPublication = Filtered(new MethodicsForPublicationItemsProvider(), tag, "Name1");
-            Assert.Equal(new[] { "3", "1" }, forPublication.FetchRange(0, 10).Select(o => o.Name1.Substring(tag.Length)));
-            Assert.Equal(1, Filtered(new MethodicsForSerieRegistration(), tag, "Name1").FetchCount());
+            Assert.Equal(new[] { "7", "6", "5", "4", "3" }, forPublication.FetchRange(0, 10).Select(o => o.Name1.Substring(tag.Length)));
+            Assert.Equal(2, Filtered(new MethodicsForSerieRegistration(), tag, "Name1").FetchCount());
 
             var user = new User { Login = tag, Password = "p", Rights = 1, UserSystem = (int)E_UserSystem.MethodicPublicator };
             user.Save();
@@ -272,7 +285,7 @@ namespace DataAccess.Tests
         public void UnknownSortFieldIsIgnored()
         {
             string tag = Marker();
-            SaveMethodics(tag, MethodicStatus.NotDone, MethodicStatus.Dispatched, MethodicStatus.Published);
+            SaveMethodics(tag, E_MethodicStatus.Draft, E_MethodicStatus.AtPublication, E_MethodicStatus.Publicated);
 
             var provider = Filtered(new MethodicForDevItemsProvider(), tag, "NoSuchColumn");
 

@@ -89,14 +89,16 @@ namespace MethodicCreationLib.Tests
                 matrix.Records.Add(record);
                 md.Matrixes.Add(matrix);
             }
-            // A filter function whose file is stored on the file server as the program stores it.
+            // A filter function whose files are stored on the file server as the program stores them.
             var filterFunction = new FilterFunction { Name = name, DeviceModelName = "Rotor-Gene 6000", ExePath = name + ".dll", ClassPath = "F" };
             filterFunction.Save();
             var parameter = new FilterFunctionParameter { IdFilterFunction = filterFunction.Id, Name = "p", Designation = "p" };
             parameter.Save();
             string dllPath = Path.Combine(Path.GetTempPath(), name + ".dll");
             File.WriteAllText(dllPath, "filter function");
-            ResourceProvider.SaveFiles(filterFunction, new[] { dllPath });
+            string cfgPath = Path.ChangeExtension(dllPath, ".cfg");
+            File.WriteAllText(cfgPath, "settings");
+            ResourceProvider.SaveFiles(filterFunction, new[] { dllPath, cfgPath });
             filterFunction.Save();
             md.IdFilterFunction = filterFunction.Id;
             md.FilterFunctionParameterValues.Add(new FilterFunctionParameterValueDescription { IdParameter = parameter.Id, ParameterValue = 1.5 });
@@ -127,7 +129,7 @@ namespace MethodicCreationLib.Tests
                 Assert.Equal("Обнаружено", importedMatrix.Records.Single().RecordResultValues.Single().AvailableValue.Value1);
             }
 
-            // The filter function, gone by its name from the database, comes back with its parameter value and file.
+            // The filter function, gone by its name from the database, comes back with its parameter value and files.
             FilterFunction importedFunction = FilterFunction.SingleOrDefault(o => o.Id == imported.IdFilterFunction.Value);
             Assert.Equal(name, importedFunction.Name);
             FilterFunctionParameter importedParameter = importedFunction.FilterFunctionParameters.ToList().Single();
@@ -135,6 +137,7 @@ namespace MethodicCreationLib.Tests
             string folder = Path.Combine(Path.GetTempPath(), Marker());
             ResourceProvider.GetFiles(folder, importedFunction);
             Assert.Equal("filter function", File.ReadAllText(Path.Combine(folder, name + ".dll")));
+            Assert.Equal(name + ".dll," + name + ".cfg", importedFunction.Resource.Name);
 
             var printTemplate = new MemoryStream();
             ResourceProvider.GetFile(printTemplate, Methodic.SingleOrDefault(o => o.Id == importedId));

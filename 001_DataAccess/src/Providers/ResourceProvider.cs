@@ -151,6 +151,23 @@ namespace DataAccess.Providers
 		}
 
 		/// <summary>
+		/// Stores a copy of a saved resource: a new Resource row with the same name, and the same
+		/// file (or set of files) on the server under the new Id.
+		/// </summary>
+		public static Resource CopyResource(Resource resource)
+		{
+			using (MemoryStream file = new MemoryStream())
+			{
+				GetFile(file, resource.Id);
+				Resource copy = new Resource() { Name = resource.Name };
+				copy.Save();
+				file.Position = 0;
+				FileExchanger.SendFile(file, copy.Id.ToString());
+				return copy;
+			}
+		}
+
+		/// <summary>
 		/// Creates or reloads the entity's resource, saves it under the given name and writes the
 		/// new Id back to the entity.
 		/// </summary>

@@ -134,11 +134,13 @@ namespace MethodicDescriptionLib.Publication {
 						break;
 					case BarcodeValueSystemType.SerieName:
 						string name = (string)bv.Value;
-						if ( name.Length > SerieNameLength )
+						int nameBytes = Encoding.UTF8.GetByteCount( name );
+						if ( nameBytes > SerieNameLength )
 							throw new ArgumentException( "name is too long", name );
-						// The name is padded to 10 characters and each UTF-8 byte becomes three
-						// decimal digits. GetValues reads exactly SerieNameLength × 3 digits back.
-						var data = Encoding.UTF8.GetBytes( name.PadRight( SerieNameLength ) );
+						// The name is padded with spaces to 10 UTF-8 bytes (a Cyrillic letter takes
+						// two) and each byte becomes three decimal digits. GetValues reads exactly
+						// SerieNameLength × 3 digits back.
+						var data = Encoding.UTF8.GetBytes( name.PadRight( name.Length + SerieNameLength - nameBytes ) );
 						var sb = new StringBuilder();
 						foreach ( var b in data ) {
 							sb.Append( String.Format( "{0:000}", b ) );

@@ -2543,6 +2543,9 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         protected void SaveMethodic(bool saveAsNew)
         {
+            // A Save as that does not save gives the description its id and name back.
+            long idBeforeSaveAs = methodic.Id;
+            string name1BeforeSaveAs = methodic.Name1;
             #region SaveAsNew
             if (saveAsNew)
             {
@@ -2557,7 +2560,7 @@ namespace MethodicConstructor.ViewModel
                 {
                     // An id of -1 is set before the correctness check, so the uniqueness queries
                     // compare against -1 and the new name must differ from every stored methodic,
-                    // including the one it was copied from.
+                    // including the one it was copied from. A refused save restores both.
                     methodic.Id = -1;
                     methodic.Name1 = newMethodicName;
                 }
@@ -2570,6 +2573,11 @@ namespace MethodicConstructor.ViewModel
             if (message != null)
             {
                 MessageBox.Show(message, "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
+                if (saveAsNew)
+                {
+                    methodic.Id = idBeforeSaveAs;
+                    methodic.Name1 = name1BeforeSaveAs;
+                }
             }
             else
             {
@@ -2589,6 +2597,11 @@ namespace MethodicConstructor.ViewModel
                     }
                     else
                     {
+                        if (saveAsNew)
+                        {
+                            methodic.Id = idBeforeSaveAs;
+                            methodic.Name1 = name1BeforeSaveAs;
+                        }
                         return;
                     }
                 }
@@ -2607,8 +2620,20 @@ namespace MethodicConstructor.ViewModel
                         }
                     }
 
-                    // A copy points at the stored files it was loaded with, so their ids are passed
-                    // even when unchanged; a new or changed file is uploaded below and its id replaces it.
+                    // A copy owns its files: an unchanged stored file is copied on the server under a
+                    // new resource, whose id is passed; a changed one is uploaded below as a new resource.
+                    if (saveAsNew && !resultCalculationFunction.IsNew())
+                    {
+                        resultCalculationFunction = resultCalculationFunction.IsDirty() ? new Resource() { Name = resultCalculationFunction.Name }
+                            : DataAccess.Providers.ResourceProvider.CopyResource(resultCalculationFunction);
+                        OnPropertyChanged<vmMethodicEdit>(o => o.ResultCalculationFunction);
+                    }
+                    if (saveAsNew && !printTemplate.IsNew())
+                    {
+                        printTemplate = printTemplate.IsDirty() ? new Resource() { Name = printTemplate.Name }
+                            : DataAccess.Providers.ResourceProvider.CopyResource(printTemplate);
+                        OnPropertyChanged<vmMethodicEdit>(o => o.PrintTemplate);
+                    }
                     long? resultCalcFunctionId = (saveAsNew && !resultCalculationFunction.IsNew()) ? resultCalculationFunction.Id : (long?)null;
                     long? printTemplateId = (saveAsNew && !printTemplate.IsNew()) ? printTemplate.Id : (long?)null;
                     // A resource file is uploaded only when it has a name and is new or changed.

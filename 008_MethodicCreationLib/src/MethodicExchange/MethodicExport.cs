@@ -177,6 +177,7 @@ namespace MethodicCreationLib.MethodicExchange
                 ClassPath = filterFunction.ClassPath,
                 DeviceModelName = filterFunction.DeviceModelName,
                 ExePath = filterFunction.ExePath,
+                FilePath = filterFunction.Resource.Name,
                 Name = filterFunction.Name,
                 Description = filterFunction.Description
             };

@@ -326,6 +326,10 @@ namespace MethodicCreationLib.MethodicExchange
                         src.CopyTo(dst);
                     }
                     ResourceProvider.SaveFile(filterFunction, filePath);
+                    // The resource keeps the list of the function's files that the export carried.
+                    Resource resource = filterFunction.Resource;
+                    resource.Name = ffd.FilePath;
+                    resource.Save();
                     filterFunction.Save();
 
                     foreach (FilterFunctionParameterDescription pd in ffd.Parameters)

@@ -28,6 +28,14 @@ namespace System.Windows.Media
         {
             return FromArgb(255, r, g, b);
         }
+
+        /// <summary>
+        /// "#AARRGGBB", as WPF writes a colour.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
+        }
     }
 
     /// <summary>

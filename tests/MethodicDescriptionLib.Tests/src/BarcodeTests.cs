@@ -17,7 +17,7 @@ namespace MethodicDescriptionLib.Tests
                 new BarcodeValue(42L, BarcodeValueSystemType.MethodicId),
                 new BarcodeValue(2.5),
                 new BarcodeValue(new DateTime(2027, 3, 31)),
-                new BarcodeValue("AB12")
+                new BarcodeValue("Серия")
             };
             List<string> barcodes = new BarcodeConfiguration { BarcodeSize = 13 }.GenerateBarcodesAlt(values).ToList();
 
@@ -26,8 +26,11 @@ namespace MethodicDescriptionLib.Tests
             Assert.Equal(42L, read[0].Value);
             Assert.Equal(2.5, (double)read[1].Value, 9);
             Assert.Equal(new DateTime(2027, 3, 31), read[2].Value);
-            Assert.Equal("AB12", ((string)read[3].Value).TrimEnd());
+            Assert.Equal("Серия", ((string)read[3].Value).TrimEnd());
 
+            // The name's field holds 10 UTF-8 bytes: a longer Cyrillic name is refused, not cut short.
+            values[3] = new BarcodeValue("Серия7");
+            Assert.Throws<ArgumentException>(() => new BarcodeConfiguration().GenerateBarcodesAlt(values, 13).ToList());
             values.RemoveAt(3);
             Assert.Throws<ArgumentException>(() => new BarcodeConfiguration().GenerateBarcodesAlt(values, 13).ToList());
         }

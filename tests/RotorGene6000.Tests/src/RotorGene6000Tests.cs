@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Media;
 using System.Xml.Linq;
 using CalculationLib;
 using CommonLib;
@@ -180,7 +181,7 @@ namespace RotorGene6000.Tests
         {
             string path = WriteRun("run.rex");
             var info = new RunInfo();
-            info.Points.Add(new PointInfo { Position = 2, Name = "P2", PointType = E_PointType.NegativeControl });
+            info.Points.Add(new PointInfo { Position = 2, Name = "P2", PointType = E_PointType.NegativeControl, Color = Color.FromRgb(0x12, 0x34, 0x56) });
             info.Points.Add(new PointInfo { Position = 4, Name = "K", PointType = E_PointType.Control });
             info.CalibrationPositions.Add("Green", 4);
 
@@ -191,6 +192,7 @@ namespace RotorGene6000.Tests
             Assert.Equal(new[] { E_SampleType.Empty, E_SampleType.Sample, E_SampleType.Empty, E_SampleType.PositiveControl },
                          samples.Select(o => o.Type).ToArray());
             Assert.Equal("P2", samples[1].Name);
+            Assert.Equal(0x563412, samples[1].Color);
             Assert.True(samples[1].Selected);
             Assert.Equal(4, exp.AutoGain.AutoGainChannels[0].TubePosition);
             Assert.Equal(3, exp.Rotor);
