@@ -2,6 +2,45 @@ using System.Collections.Generic;
 
 namespace CalculationLib
 {
+    /// <summary> Пол пациента </summary>
+    public enum E_Sex
+    {
+    }
+
+    /// <summary> Состояние запуска по итогам расчёта </summary>
+    public enum E_RunStatus
+    {
+    }
+
+    /// <summary> Исходные данные функции расчёта методики </summary>
+    public class CalculationContext
+    {
+        private readonly Dictionary<string, object> serieValues = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> constantValues = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> runData = new Dictionary<string, object>();
+        private readonly RunContext sourceMeasuredValues = new RunContext();
+        private readonly RunContext processedMeasuredValues = new RunContext();
+        private readonly RunContext filteredMeasuredValues = new RunContext();
+
+        /// <summary> Обозначение параметра серии -> значение </summary>
+        public Dictionary<string, object> SerieValues { get { return serieValues; } }
+
+        /// <summary> Обозначение постоянного параметра -> значение </summary>
+        public Dictionary<string, object> ConstantValues { get { return constantValues; } }
+
+        /// <summary> Обозначение величины, измеренной для всего запуска -> значение </summary>
+        public Dictionary<string, object> RunData { get { return runData; } }
+
+        /// <summary> Значения, измеренные прибором </summary>
+        public RunContext SourceMeasuredValues { get { return sourceMeasuredValues; } }
+
+        /// <summary> Значения после обработки </summary>
+        public RunContext ProcessedMeasuredValues { get { return processedMeasuredValues; } }
+
+        /// <summary> Значения после фильтрации </summary>
+        public RunContext FilteredMeasuredValues { get { return filteredMeasuredValues; } }
+    }
+
     /// <summary> Все измерения одного образца или реагента по его реакционным смесям </summary>
     public class MeasureContext
     {
@@ -9,6 +48,12 @@ namespace CalculationLib
 
         /// <summary> Обозначение биоматериала </summary>
         public string Biomaterial { get; set; }
+
+        /// <summary> Возраст пациента </summary>
+        public double Age { get; set; }
+
+        /// <summary> Пол пациента </summary>
+        public E_Sex Sex { get; set; }
 
         /// <summary> Обозначение реакционной смеси -> значения точки </summary>
         public Dictionary<string, PointContext> Points { get { return points; } }
@@ -19,11 +64,15 @@ namespace CalculationLib
     {
         private readonly List<MeasureContext> samples = new List<MeasureContext>();
         private readonly Dictionary<string, MeasureContext> reagentValues = new Dictionary<string, MeasureContext>();
+        private readonly Dictionary<string, MeasureContext> oldCalibratorValues = new Dictionary<string, MeasureContext>();
 
         public List<MeasureContext> Samples { get { return samples; } }
 
         /// <summary> Обозначение реагента -> измерения </summary>
         public Dictionary<string, MeasureContext> ReagentValues { get { return reagentValues; } }
+
+        /// <summary> Обозначение калибратора -> его измерения из прежнего запуска </summary>
+        public Dictionary<string, MeasureContext> OldCalibratorValues { get { return oldCalibratorValues; } }
     }
 
     /// <summary> Дополнительные результаты функции расчёта </summary>
@@ -66,12 +115,33 @@ namespace CalculationLib
     {
         private readonly List<EndResult> samplesResults = new List<EndResult>();
         private readonly Dictionary<string, EndResult> reagentResults = new Dictionary<string, EndResult>();
+        private readonly Dictionary<string, GraphContext> graphs = new Dictionary<string, GraphContext>();
+
+        public E_RunStatus RunStatus { get; set; }
+
+        /// <summary> Комментарий к запуску на основном языке </summary>
+        public string ErrorMessage1 { get; set; }
+
+        /// <summary> Комментарий к запуску на дополнительном языке </summary>
+        public string ErrorMessage2 { get; set; }
 
         /// <summary> Результаты образцов, в порядке RunContext.Samples </summary>
         public List<EndResult> SamplesResults { get { return samplesResults; } }
 
         /// <summary> Обозначение реагента -> результаты </summary>
         public Dictionary<string, EndResult> ReagentResults { get { return reagentResults; } }
+
+        /// <summary> Обозначение графика -> его компоненты </summary>
+        public Dictionary<string, GraphContext> Graphs { get { return graphs; } }
+    }
+
+    /// <summary> Компоненты одного графика </summary>
+    public class GraphContext
+    {
+        private readonly Dictionary<string, object> components = new Dictionary<string, object>();
+
+        /// <summary> Обозначение компонента -> компонент (из CalculationLib.GraphComponents) </summary>
+        public Dictionary<string, object> Components { get { return components; } }
     }
 
     /// <summary> Конечные результаты одного образца или реагента </summary>
@@ -87,6 +157,9 @@ namespace CalculationLib
     public class TestResult
     {
         public bool IsError { get; set; }
+
+        /// <summary> Сообщение об ошибке, как его задаёт функция расчёта </summary>
+        public string ErrorMessage { get; set; }
 
         public string ErrorMessage1 { get; set; }
 

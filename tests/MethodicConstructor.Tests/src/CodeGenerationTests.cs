@@ -2,11 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using CalculationLib;
+using CalculationLib.FilterFunctions;
 using DataAccess.Entities;
 using DeviceDriverLib;
 using MethodicConstructor.CodeGeneration;
 using MethodicDescriptionLib;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.Emit;
+using Microsoft.CodeAnalysis.VisualBasic;
 using Xunit;
 
 namespace MethodicConstructor.Tests
@@ -36,6 +42,26 @@ namespace MethodicConstructor.Tests
             string path = folder + "\\" + fileName;
             Assert.True(File.Exists(path), fileName + " was not written");
             return File.ReadAllText(path);
+        }
+
+        /// <summary>
+        /// Builds NAME.vb and NAME.generated.vb as a VB class library with the default project imports
+        /// against CalculationLib.dll, as the user builds the function's DLL, and returns the class NAME.
+        /// </summary>
+        private Type Compile(string name)
+        {
+            string[] imports = { "Microsoft.VisualBasic", "System", "System.Collections", "System.Collections.Generic", "System.Data", "System.Diagnostics", "System.Linq", "System.Xml.Linq", "System.Threading.Tasks" };
+            Type[] references = { typeof(object), typeof(Uri), typeof(Enumerable), typeof(System.Data.DataSet), typeof(System.Xml.Linq.XElement), typeof(Microsoft.VisualBasic.Constants), typeof(PointContext) };
+            VisualBasicCompilation compilation = VisualBasicCompilation.Create(name,
+                new[] { VisualBasicSyntaxTree.ParseText(Read(name + ".vb")), VisualBasicSyntaxTree.ParseText(Read(name + ".generated.vb")) },
+                references.Select(t => MetadataReference.CreateFromFile(t.Assembly.Location)),
+                new VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary).WithGlobalImports(GlobalImport.Parse(imports)));
+            using (MemoryStream dll = new MemoryStream())
+            {
+                EmitResult result = compilation.Emit(dll);
+                Assert.True(result.Success, string.Join(Environment.NewLine, result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error)));
+                return Assembly.Load(dll.ToArray()).GetType(name);
+            }
         }
 
         private static TestDescription Test(string designation, E_ValueType type)
@@ -109,6 +135,8 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Case ResAvailableValues.Pos", generated);
             Assert.Contains("If sample.Biomaterial = \"Blood\" Then", generated);
             Assert.Contains("resContext.Graphs(\"G\").Components.Add(\"Points\", endResults.Graphs.G.Points)", generated);
+
+            Assert.True(typeof(ICalculator).IsAssignableFrom(Compile("Calculator")));
         }
 
         [Fact]
@@ -165,6 +193,8 @@ namespace MethodicConstructor.Tests
             // A single numeric value is added without a Nothing check, the others inside one.
             Assert.Contains("\n                filteredPointContext.Channels(\"Red\").Values.Add(\"Ct\", filteredPointData.Red.Ct)", generated);
             Assert.Contains("If Not(filteredPointData.Red.Curve Is Nothing) Then", generated);
+
+            Assert.True(typeof(IFilterFunction).IsAssignableFrom(Compile("FilterFunction")));
         }
     }
 }
