@@ -140,6 +140,7 @@ namespace DataAccess.Entities
             isLoaded = repo.Load(this, expression);
             if (isLoaded)
             {
+                isNew = false;
             }
         }
         
