@@ -149,6 +149,7 @@ namespace DataAccess.Entities{
         {
             // isLoaded reports whether any row matched the expression.
             isLoaded = repo.Load(this, expression);
+            isNew = !isLoaded;
         }
         #endregion
         #region Static Methods
@@ -559,7 +560,7 @@ namespace DataAccess.Entities{
 		public void Save(IDataProvider provider)
 		{
             // The isNew flag alone decides between insert and update. A record loaded through the
-            // expression constructor still has isNew set.
+            // expression constructor has isNew cleared.
             if (isNew)
             {
                 Add(provider);
