@@ -715,7 +715,10 @@ namespace DataAccess.Entities
             // Update only runs when at least one tracked column changed. On a record that was
             // never loaded, edits leave no dirty columns, so nothing is written.
             if (dirtyColumns.Count > 0)
+            {
                 repo.Update(this, provider);
+                dirtyColumns.Clear();
+            }
         }
         
         public void Add()
