@@ -176,7 +176,10 @@ namespace DataAccess.Entities {
         public static EnumerableValue SingleOrNew(Expression<Func<EnumerableValue, bool>> expression, string connectionString, string providerName)
         {
             var repo = GetRepo(connectionString, providerName);
-            return SingleOrNew(repo, expression);
+            var single = SingleOrNew(repo, expression);
+            if (single.IsNew() && !String.IsNullOrEmpty(connectionString))
+                single = new EnumerableValue(connectionString, providerName);
+            return single;
         }
 		
         public static bool Exists(Expression<Func<EnumerableValue, bool>> expression,string connectionString, string providerName) 
