@@ -142,7 +142,7 @@ namespace DataAccess.Entities
 		
 		public FilterFunction(Expression<Func<FilterFunction, bool>> expression) : this() {
 			this.isLoaded = repo.Load(this, expression);
-			if (this.isLoaded) { }
+			if (this.isLoaded) { this.isNew = false; }
 		}
 		#endregion
 		#endregion
