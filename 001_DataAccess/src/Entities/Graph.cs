@@ -137,7 +137,7 @@ namespace DataAccess.Entities
             // Fills this instance from the first match. isLoaded stays false when nothing matches.
             isLoaded = repo.Load(this, expression);
             if (isLoaded) {
-               
+                isNew = false;
             }
         }
 
