@@ -112,6 +112,7 @@ namespace DataAccess.Entities {
             // new.
             this.isLoaded = this.repo.Load(this, expression);
             if(isLoaded) {
+                this.isNew = false;
             }
         }
         internal static IRepository<MatrixAutoFillEnumValue> GetRepo(string connectionString, string providerName) {
