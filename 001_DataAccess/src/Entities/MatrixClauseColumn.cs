@@ -143,6 +143,7 @@ namespace DataAccess.Entities{
             isLoaded = repo.Load<MatrixClauseColumn>(this, expression);
             if (isLoaded)
             {
+                isNew = false;
             }
         }
         internal static IRepository<MatrixClauseColumn> GetRepo(string connectionString, string providerName)
