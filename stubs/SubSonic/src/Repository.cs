@@ -30,6 +30,7 @@ namespace SubSonic.Repository
         object Add(T item, IDataProvider provider);
         int Update(T item, IDataProvider provider);
         int Delete(object key);
+        int Delete(object key, IDataProvider provider);
         int DeleteMany(Expression<Func<T, bool>> expression);
         ITable GetTable();
     }
@@ -113,6 +114,12 @@ namespace SubSonic.Repository
             return Sql.NonQuery(Sql.DeleteByKey(table, key));
         }
 
+        /// <summary>As Add and Update, on the table's own database whatever provider is given.</summary>
+        public int Delete(object key, IDataProvider provider)
+        {
+            return Delete(key);
+        }
+
         public int DeleteMany(Expression<Func<T, bool>> expression)
         {
             var cmd = new QueryCommand("", provider);
@@ -188,6 +195,11 @@ namespace SubSonic.Repository
         public int Update(T item, IDataProvider provider)
         {
             return _items.Contains(item) ? 1 : 0;
+        }
+
+        public int Delete(object key, IDataProvider provider)
+        {
+            return Delete(key);
         }
 
         public int Delete(object key)
