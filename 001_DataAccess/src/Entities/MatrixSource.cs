@@ -644,7 +644,11 @@ namespace DataAccess.Entities
         {
             // Without a dirty column nothing is sent. This is always the case for a record that
             // was never loaded, because its setters record no changes.
-            if(dirtyColumns.Count > 0) repo.Update(this, provider);
+            if(dirtyColumns.Count > 0)
+            {
+                repo.Update(this, provider);
+                dirtyColumns.Clear();
+            }
         }
         
         public void Add()
