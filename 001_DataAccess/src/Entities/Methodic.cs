@@ -198,9 +198,10 @@ namespace DataAccess.Entities
         public Methodic(Expression<Func<Methodic, bool>> expression)
             : this()
         {
-            // isLoaded reflects whether a row matched, but isNew stays true. Save on this instance
-            // therefore takes the Add path even when a row was found.
+            // isLoaded reflects whether a row matched, and isNew is cleared when one was found. Save
+            // on this instance therefore updates a found row and inserts otherwise.
             isLoaded = repo.Load(this, expression);
+            isNew = !isLoaded;
         }
 
         #endregion
@@ -1164,7 +1165,10 @@ namespace DataAccess.Entities
             // isLoaded flag is false therefore never writes anything through this path, whatever
             // its fields hold.
             if (this.dirtyColumns.Count > 0)
+            {
                 repo.Update(this, provider);
+                this.dirtyColumns.Clear();
+            }
         }
         public void Add()
         {
