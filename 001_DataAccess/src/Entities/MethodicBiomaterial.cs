@@ -416,8 +416,10 @@ namespace DataAccess.Entities
 		public void Update(IDataProvider provider) {
 			// With no dirty column nothing reaches the repository, so changes to a record that was
 			// never loaded are not written by Update.
-			if(dirtyColumns.Count > 0)
+			if(dirtyColumns.Count > 0) {
 				repo.Update(this, provider);
+				dirtyColumns.Clear();
+			}
 		}
 		public void Add() {
 			Add(db.DataProvider);
