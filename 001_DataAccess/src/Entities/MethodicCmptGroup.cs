@@ -133,9 +133,9 @@ namespace DataAccess.Entities{
         public MethodicCmptGroup(Expression<Func<MethodicCmptGroup, bool>> expression)
             : this()
         {
-            // isLoaded reflects whether a row matched. isNew is left as Init set it.
+            // isLoaded reflects whether a row matched. A matched row is no longer new.
             isLoaded = repo.Load(this, expression);
-            if (isLoaded) { }
+            if (isLoaded) { isNew = false; }
         }
 
         #endregion
@@ -522,8 +522,8 @@ namespace DataAccess.Entities{
         }
         public void Update(IDataProvider provider)
         {
-            // Nothing is written when no column is dirty. The dirty list is not cleared here.
-            if (dirtyColumns.Count>0) repo.Update(this, provider);
+            // Nothing is written when no column is dirty. The dirty list is cleared after writing.
+            if (dirtyColumns.Count>0) { repo.Update(this, provider); dirtyColumns.Clear(); }
         }
 
         public void Add()
