@@ -138,9 +138,10 @@ namespace DataAccess.Entities{
         }
 
 		public Reagent(Expression<Func<Reagent, bool>> expression): this(){
-            // Only isLoaded is set from the load result. isNew stays as Init left it.
+            // isLoaded is set from the load result, and a loaded record is no longer new.
             isLoaded = repo.Load(this,expression);
             if(isLoaded){
+                isNew = false;
             }
 		}
 		
