@@ -617,7 +617,7 @@ namespace DataAccess.Entities
         }
         public int Delete(IDataProvider provider)
         {
-            int result = repo.Delete(KeyValue());
+            int result = repo.Delete(KeyValue(), provider);
             return result;
         }
         public void Delete()
