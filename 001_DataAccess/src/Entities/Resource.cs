@@ -450,7 +450,7 @@ using SubSonic.Repository;
         public void Update(IDataProvider provider) {
             // If nothing was changed after loading, this does nothing and no command is sent. That
             // includes a record whose fields were all set before it was loaded.
-            if (dirtyColumns.Count > 0) repo.Update(this, provider);
+            if (dirtyColumns.Count > 0) { repo.Update(this, provider); dirtyColumns.Clear(); }
         }
         public void Add() {
             Add(db.DataProvider);
