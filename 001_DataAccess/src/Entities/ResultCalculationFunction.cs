@@ -748,7 +748,10 @@ namespace DataAccess.Entities
         public void Update(IDataProvider provider) {
 			// Nothing is sent when no column is dirty, so Update does nothing after changing a
 			// record that was never loaded or added.
-			if (dirtyColumns.Count > 0) repo.Update(this, provider);
+			if (dirtyColumns.Count > 0) {
+				repo.Update(this, provider);
+				dirtyColumns.Clear();
+			}
         }
 		
 		/// <summary>
