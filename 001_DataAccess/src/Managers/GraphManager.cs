@@ -27,9 +27,8 @@ namespace DataAccess.Managers
                 // Выдаем сообщение об ошибке
             catch (Exception ex)
             {
-                // The exception is only constructed, not thrown; a failure here is invisible to
-                // the caller.
-                new UnknownException(ex);
+                // The exception is thrown so that the caller sees the failure.
+                throw new UnknownException(ex);
             }
         }
 
