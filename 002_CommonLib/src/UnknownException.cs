@@ -5,7 +5,8 @@ namespace CommonLib
 {
     /// <summary>
     /// The dialog opens inside the constructor, before the exception is thrown, so it shows the
-    /// type and any inner exceptions but no trace of its own.
+    /// type and any inner exceptions but no trace of its own. Wrapping an UnknownException, whose
+    /// dialog has already opened, opens none.
     /// </summary>
     public class UnknownException : Exception
     {
@@ -14,12 +15,12 @@ namespace CommonLib
         public UnknownException(Exception er)
             : base(er.Message, er)
         {
-            if (ShowExceptionMessages) vmException.ShowException(this);
+            if (ShowExceptionMessages && !(er is UnknownException)) vmException.ShowException(this);
         }
 
         public UnknownException(string message, Exception er) : base(message, er)
         {
-            if (ShowExceptionMessages) vmException.ShowException(this);
+            if (ShowExceptionMessages && !(er is UnknownException)) vmException.ShowException(this);
         }
     }
 

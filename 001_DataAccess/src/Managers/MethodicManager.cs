@@ -15,8 +15,7 @@ namespace DataAccess.Managers
 
         /// <summary>
         /// Dependents are cleared first so that the methodic row is deleted last. A failure is
-        /// wrapped and not rethrown, and the methodic deletion is skipped if it occurs inside
-        /// Remove itself.
+        /// wrapped and rethrown, and the methodic deletion is skipped if clearing fails.
         /// </summary>
         public static void Remove(Methodic methodic)
         {
@@ -28,13 +27,13 @@ namespace DataAccess.Managers
 
             catch (Exception e)
             {
-                new CommonLib.UnknownException(e); 
+                throw new CommonLib.UnknownException(e); 
             }
         }
 
         /// <summary>
         /// Removes every record that depends on the methodic, always deleting children before the
-        /// rows they point to. Errors are wrapped and not rethrown, so deletions made before a
+        /// rows they point to. Errors are wrapped and rethrown; deletions made before a
         /// failure stay in place.
         /// </summary>
         public static void ClearMethodic(Methodic methodic)
@@ -220,7 +219,7 @@ namespace DataAccess.Managers
 
             catch (Exception e)
             {
-                new CommonLib.UnknownException(e);
+                throw new CommonLib.UnknownException(e);
             }
         }
     }
