@@ -47,9 +47,9 @@ namespace DataAccess.Managers
                 // Выдаем сообщение об ошибке
             catch (Exception ex)
             {
-                // The exception is only constructed, not thrown, so a partial delete is not
-                // reported to the caller.
-                new UnknownException(ex);
+                // The exception is wrapped and thrown, so a partial delete is reported to the
+                // caller.
+                throw new UnknownException(ex);
             }
         }
 
