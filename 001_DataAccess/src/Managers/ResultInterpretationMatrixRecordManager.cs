@@ -9,7 +9,7 @@ namespace DataAccess.Managers
     {
         /// <summary>
         /// Child result and clause values are cleared before the record itself is deleted. The
-        /// exception is wrapped but not rethrown, so the caller is not told of a failure.
+        /// exception is wrapped and rethrown, so the caller is told of a failure.
         /// </summary>
         public static void Remove(long idResultInterpretationMatrixRecord)
         {
@@ -21,7 +21,7 @@ namespace DataAccess.Managers
 
             catch (Exception e)
             {
-                new CommonLib.UnknownException(e);
+                throw new CommonLib.UnknownException(e);
             }
         }
 
