@@ -29,9 +29,8 @@ namespace DataAccess.Managers
                 // Выдаем сообщение об ошибке
             catch (Exception ex)
             {
-                // The exception object is only constructed here; nothing is rethrown, so callers
-                // get no signal that the delete failed.
-                new UnknownException(ex);
+                // The failure is wrapped and rethrown so callers learn that the delete failed.
+                throw new UnknownException(ex);
             }
         }
 
