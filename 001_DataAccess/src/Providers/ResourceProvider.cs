@@ -20,7 +20,7 @@ namespace DataAccess.Providers
 		/// </summary>
 		public static void SaveFile(IResourcedEntity entity, string filePath)
 		{
-			using (FileStream file = new FileStream(filePath, FileMode.Open))
+			using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 			{
 				bool isNewResource;
 				// The resource must be saved first because its generated Id names the file on the
