@@ -70,6 +70,7 @@ namespace CommonLib.ExceptionViewer
                     }
                     //трассировка добавляется на контрол
                     para.Inlines.Add(tbForMeasure);
+                    if (i < content.Length - 1) para.Inlines.Add(new LineBreak());
                 }
 
                 // Setting PageWidth this way keeps trace lines from wrapping, so the horizontal
