@@ -32,18 +32,14 @@ namespace CommonLib
     {
         public SystemException(Exception er) : base(er.Message, er)
         {
-            ShowExceptionMessages = true;
-            if (ShowExceptionMessages) vmException.ShowException(this);
         }
 
         public SystemException(string message, Exception er) : base(message, er)
         {
-            if (ShowExceptionMessages) vmException.ShowException(this);
         }
 
         public SystemException(string message) : base(message, null)
         {
-            if (ShowExceptionMessages) vmException.ShowException(this);
         }
     }
 }
