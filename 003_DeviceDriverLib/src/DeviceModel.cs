@@ -39,11 +39,11 @@ namespace DeviceDriverLib
         {
             if (value is string)
             {
-                // Strings are matched against member names such as "Array", not against the
+                // Strings are matched against member names such as "Array" and against the
                 // display labels that ConvertTo produces. Any unmatched string falls back to
                 // SingleValue.
-                if ((string)value == E_ValueDimension.SingleValue.ToString()) return E_ValueDimension.SingleValue;
-                else if ((string)value == E_ValueDimension.Array.ToString()) return E_ValueDimension.Array;
+                if ((string)value == E_ValueDimension.SingleValue.ToString() || (string)value == "Одно значение") return E_ValueDimension.SingleValue;
+                else if ((string)value == E_ValueDimension.Array.ToString() || (string)value == "Массив значений") return E_ValueDimension.Array;
                 else return E_ValueDimension.SingleValue;
             }
             else return (int)value;
