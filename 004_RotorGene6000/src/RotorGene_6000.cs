@@ -113,6 +113,7 @@ namespace RotorGene6000
 				var processedResults = new Dictionary<int, PointInfo>();
 				var groupedChannelSettings = new List<Dictionary<string, PointsIntermediateProcessingSettings>>();
 				var channelNames = new List<string>();
+				var createdAnalyses = new List<object>();
 				foreach (var channelSettings in runSettings.ChannelSettings)
 				{
 					channelNames.Add(channelSettings.ChannelName);
@@ -161,10 +162,12 @@ namespace RotorGene6000
 										maxId = maxId + 1;
 									quantitate = new Quantitate {RawChannelRef = channelRef, ID = maxId};
 									originalExperiment.Analyses.Add(quantitate);
+									createdAnalyses.Add(quantitate);
 								}
 								// A newly created analysis always gets the channel settings; an
 								// existing one gets them only when the caller asks for an update.
-								if (isNeedToRecalculateNormalisation || isNeedToUpdateNormalisationSettings)
+								if (isNeedToRecalculateNormalisation || isNeedToUpdateNormalisationSettings ||
+									createdAnalyses.Contains(quantitate))
 								{
 									var settingsClone =
 										new CalculationSettings.CalculationSettings(d[channelName].CalculationSettings);
