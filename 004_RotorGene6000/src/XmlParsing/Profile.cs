@@ -54,9 +54,12 @@ namespace RotorGene6000.XmlParsing
             if (profile == null)
                 return;
 
-            var sharedData = new XElement("SharedData");
-            profile.Add(sharedData);
-            SharedData.WriteXml(sharedData);
+            if (SharedData != null)
+            {
+                var sharedData = new XElement("SharedData");
+                profile.Add(sharedData);
+                SharedData.WriteXml(sharedData);
+            }
 
             foreach (var holdCycle in HoldCycles)
             {
