@@ -31,7 +31,7 @@ namespace RotorGene6000.XmlParsing
             sharedData.Add(new XElement("CalibrateBefore", CalibrateBefore));
             var optoDenatCalibrator = new XElement("OptoDenatCalibrator");
             sharedData.Add(optoDenatCalibrator);
-            OptoDenatCalibrator.WriteXml(optoDenatCalibrator);
+            OptoDenatCalibrator?.WriteXml(optoDenatCalibrator);
         }
     }
 }
