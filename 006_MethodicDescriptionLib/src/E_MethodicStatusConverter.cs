@@ -11,8 +11,8 @@ namespace MethodicDescriptionLib
     {
         public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
         {
-            // Strings are matched against enum member names, not against the display texts
-            // ConvertTo returns, so a display text read back becomes Draft.
+            // Strings are matched against enum member names, then against the display texts
+            // ConvertTo returns; any other text becomes Draft.
             if (value is string)
             {
                 if ((string)value == E_MethodicStatus.Draft.ToString())
@@ -48,7 +48,12 @@ namespace MethodicDescriptionLib
                     return E_MethodicStatus.Archive;
                 }
                 else
+                {
+                    foreach (E_MethodicStatus status in Enum.GetValues(typeof(E_MethodicStatus)))
+                        if (Equals(ConvertTo(context, culture, status, typeof(string)), value))
+                            return status;
                     return E_MethodicStatus.Draft;
+                }
             }
             else
                 return (int)value;
