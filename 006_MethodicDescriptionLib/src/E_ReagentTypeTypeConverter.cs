@@ -16,13 +16,13 @@ namespace MethodicDescriptionLib
 		{
 			if (value is string)
 			{
-				// Strings are matched against enum names, not labels. Any other string falls back
+				// Strings are matched against enum names and the Calibrator label. Any other string falls back
 				// to Control.
 				if ((string)value == E_ReagentType.Control.ToString())
 				{
 					return E_ReagentType.Control;
 				}
-				else if ((string)value == E_ReagentType.Calibrator.ToString())
+				else if ((string)value == E_ReagentType.Calibrator.ToString() || (string)value == "Калибратор")
 				{
 					return E_ReagentType.Calibrator;
 				}
