@@ -17,12 +17,11 @@ namespace MethodicDescriptionLib.Publication
 				throw new ArgumentException("input string is empty");
 
             //encoding in ASCII
-            Encoding ansi = Encoding.ASCII;
+            Encoding ansi = Encoding.GetEncoding("us-ascii", EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
 
             //transformation string to byte array beginning with FNC1
             List<byte> inputArray = new List<byte>() { 207 };
-            // Non-ASCII characters become '?', which then passes the range check below as a
-            // printable character.
+            // Non-ASCII characters are rejected with an ArgumentException by the encoder.
             inputArray.AddRange(ansi.GetBytes(source));
 
             int i = 0;
