@@ -66,8 +66,10 @@ namespace MethodicDescriptionLib
                     }
                     else
                     {
-                        // Clearing the source nulls the id without any notification.
+                        // Clearing the source nulls the id.
                         idMatrixSource = null;
+                        NotifyPropertyChanged("IdMatrixSource");
+                        NotifyPropertyChanged("MatrixSource");
                     }
                 }
             }
@@ -146,8 +148,10 @@ namespace MethodicDescriptionLib
                     }
                     else
                     {
-                        // Clearing the mix nulls the id silently, with no notification.
+                        // Clearing the mix nulls the id.
                         idReactionMix = null;
+                        NotifyPropertyChanged("IdReactionMix");
+                        NotifyPropertyChanged("ReactionMix");
                     }
                 }
             }
@@ -195,8 +199,10 @@ namespace MethodicDescriptionLib
                     }
                     else
                     {
-                        // Clearing the channel nulls the id silently, with no notification.
+                        // Clearing the channel nulls the id.
                         idChannel = null;
+                        NotifyPropertyChanged("IdChannel");
+                        NotifyPropertyChanged("Channel");
                     }
                 }
             }
