@@ -77,9 +77,10 @@ namespace MethodicDescriptionLib
                     }
                     else
                     {
-                        // Clearing the link nulls the id but raises no notification, so bound
-                        // views keep showing the old id.
+                        // Clearing the link nulls the id and notifies bound views.
                         idResultFunctionParameter = null;
+                        NotifyPropertyChanged("IdResultFunctionParameter");
+                        NotifyPropertyChanged("ResultFunctionParameter");
                     }
                 }
             }
@@ -129,9 +130,11 @@ namespace MethodicDescriptionLib
                     }
                     else
                     {
-                        // As with the result function parameter, clearing sends no change
-                        // notification.
+                        // As with the result function parameter, clearing sends change
+                        // notifications.
                         idConfigurableParameter = null;
+                        NotifyPropertyChanged("IdConfigurableParameter");
+                        NotifyPropertyChanged("ConfigurableParameter");
                     }
                 }
             }
