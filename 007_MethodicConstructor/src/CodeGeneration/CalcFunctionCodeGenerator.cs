@@ -129,16 +129,16 @@ namespace MethodicConstructor.CodeGeneration
 			}
 
 			// Run results and end results exist only if something is measured, either per run or
-			// per point. The Samples member is always added first, so it becomes the first member
-			// of both classes.
+			// per point. The Samples member, when its class is generated, is put first, so it
+			// becomes the first member of both classes.
 			if ((context.RunData != null) || (context.MeasureData != null))
 			{
 				context.RunResultsData = new List<Prop>();
 				context.EndResultsData = new List<Prop>();
 
 				// Run results
-				context.RunResultsData.Add(new Prop("Samples", "SampleMeasureData()", "Samples results"));
-				context.EndResultsData.Add(new Prop("Samples", "EndResultData()", "Samples end results"));
+				if (context.MeasureData != null)
+					context.RunResultsData.Add(new Prop("Samples", "SampleMeasureData()", "Samples results"));
 
 				if (context.ReagentsData != null)
 				{
@@ -259,7 +259,7 @@ namespace MethodicConstructor.CodeGeneration
 				}
 			}
 
-			if (methodic.ResultCalculationFunction.CalculatedResults.Count > 0)
+			if ((methodic.ResultCalculationFunction != null) && (methodic.ResultCalculationFunction.CalculatedResults.Count > 0))
 			{
 				// Each extra result falls into one of eight lists, by three flags: per sample, per
 				// point (mix) and per channel. A result with none of the flags set belongs to the
@@ -454,6 +454,15 @@ namespace MethodicConstructor.CodeGeneration
 						context.EndResultsData = new List<Prop>();
 					context.EndResultsData.Add(new Prop("AdditionalResults", "RunAdditionalResultData", "Additional results for run"));
 				}
+			}
+
+			if ((context.EndResultData != null) && ((context.RunData != null) || (context.MeasureData != null)))
+				context.EndResultsData.Insert(0, new Prop("Samples", "EndResultData()", "Samples end results"));
+			// Reagent end results are of the EndResultData class too, so they go with it.
+			if ((context.EndResultData == null) && (context.ReagentsEndResultsData != null))
+			{
+				context.ReagentsEndResultsData = null;
+				context.EndResultsData.RemoveAll(o => o.PropName == "Reagents");
 			}
 
 			return context;
