@@ -17,22 +17,22 @@ namespace DataAccess.Enums
     public class E_ThreasholdSourceTypeTypeConverter : TypeConverter
     {
         /// <summary>
-        /// Strings that match no member fall back to StaticValue; any other value is cast to int,
+        /// Strings that match no member name or caption fall back to StaticValue; any other value is cast to int,
         /// and a non-int value throws.
         /// </summary>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             if (value is string)
             {
-                if ((string)value == E_ThreasholdSourceType.StaticValue.ToString())
+                if ((string)value == E_ThreasholdSourceType.StaticValue.ToString() || (string)value == "Значение")
                 {
                     return E_ThreasholdSourceType.StaticValue;
                 }
-                else if ((string)value == E_ThreasholdSourceType.CalculationFunction.ToString())
+                else if ((string)value == E_ThreasholdSourceType.CalculationFunction.ToString() || (string)value == "Функция расчёта")
                 {
                     return E_ThreasholdSourceType.CalculationFunction;
                 }
-                else if ((string)value == E_ThreasholdSourceType.ReagentsSerie.ToString())
+                else if ((string)value == E_ThreasholdSourceType.ReagentsSerie.ToString() || (string)value == "Параметры серии")
                 {
                     return E_ThreasholdSourceType.ReagentsSerie;
                 }
