@@ -143,8 +143,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             get { return new RelayCommand<vmMatrixSource>(OnDelSourceExecute, OnDelSourceCanExecute); }
         }
         /// <summary>
-        /// Removing a source does not flag the structure as stale, so columns built from it stay
-        /// until the next rebuild.
+        /// Removing a source flags the structure as stale, so columns built from it must be rebuilt
+        /// before content is generated.
         /// </summary>
         protected void OnDelSourceExecute(vmMatrixSource source)
         {
@@ -155,6 +155,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
 
                 source.MatrixSource.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(MatrixSource_PropertyChanged);
                 source.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(vmMatrixSource_PropertyChanged);
+
+                IsNeedUpdateStructure = true;
             }
             catch (Exception ex)
             {
@@ -417,7 +419,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                         // The result value is found by reference to the column description, not by
                         // index.
                         ResultInterpretationMatrixResultValueDescription resValue = record.RecordResValues
-                            .FirstOrDefault(o => o.MatrixResultColumn == resultColumn.ColumnDescription);
+                            .FirstOrDefault(o => o != null && o.MatrixResultColumn == resultColumn.ColumnDescription);
                         if (resValue != null)
                         {
                             List<SourceValue> srcList = new List<SourceValue>();
@@ -666,14 +668,17 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 {
                     // Enum source values are translated into the ids expected by this column's
                     // auto-fill function. srcList is shared by all result columns, so EnumValue is
-                    // overwritten per column, and a value that has no mapping keeps whatever an
-                    // earlier column set.
+                    // overwritten per column, and a value that has no mapping is left unset.
                     foreach (SourceValueExt src in srcList)
                     {
                         if (src.IdEnum.HasValue
                          && column.MatrixAutoFillValuesInvertDict.ContainsKey(src.IdEnum.Value))
                         {
                             src.EnumValue = column.MatrixAutoFillValuesInvertDict[src.IdEnum.Value];
+                        }
+                        else
+                        {
+                            src.EnumValue = null;
                         }
                     }
 
