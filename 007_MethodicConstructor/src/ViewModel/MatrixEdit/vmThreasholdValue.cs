@@ -68,6 +68,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit {
                             // An existing static value is kept; only a missing one becomes 0.
                             if (!threasholdValueDescription.ThreasholdValue.HasValue)
                                 threasholdValueDescription.ThreasholdValue = 0d;
+                            threasholdValueDescription.ConfigurableParameter = null;
+                            threasholdValueDescription.ResultFunctionParameter = null;
 
                             break;
 
@@ -85,6 +87,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit {
                         case E_ThreasholdSourceType.CalculationFunction:
 
                             threasholdValueDescription.ThreasholdValue = null;
+                            threasholdValueDescription.ConfigurableParameter = null;
                             // With no result calculation function the candidate list stays empty.
                             if (methodic.ResultCalculationFunction != null)
                                 foreach (ResultCalculationFunctionResultDescription param in methodic.ResultCalculationFunction.CalculatedResults)
