@@ -102,9 +102,9 @@ namespace MethodicConstructor.ViewModel
         {
             try
             {
-                // A stored template with an equal name (case-sensitive comparison) stops the save,
-                // and the editor stays open.
-                if (AnalisysTemplate.Exists(o => o.Name.Equals(analisysTemplate.Name)))
+                // For a new template, a stored template with an equal name (case-sensitive comparison)
+                // stops the save, and the editor stays open.
+                if (analisysTemplate.IsNew() && AnalisysTemplate.Exists(o => o.Name.Equals(analisysTemplate.Name)))
                 {
                     MessageBox.Show("Шаблон проведения анализа с заданным наименованием уже зарегистрирован. Задайте другое наименование.", "Внимание", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
