@@ -364,6 +364,7 @@ namespace MethodicConstructor.ViewModel
                     {
                         AnalisysTemplate.Delete(o => o.Id == analisysTemplate.Id);
                         analisysTemplates.Remove(analisysTemplate);
+                        editedAnalisysTemplates.Remove(analisysTemplate);
                     }
                 }
             }
@@ -498,9 +499,10 @@ namespace MethodicConstructor.ViewModel
                             MessageBox.Show("Не все поля в таблице заполнены. Заполните все поля.");
                             return;
                         }
-                        // The name must differ from every stored template with another Id. The
-                        // string comparison is case-sensitive.
-                        if (AnalisysTemplate.Exists(o => (o.Name.Equals(editedAnalisysTemplate.Name) && (!o.Id.Equals(editedAnalisysTemplate.Id)))))
+                        // The name must differ from every stored template with another Id and from
+                        // every other pending template. The string comparison is case-sensitive.
+                        if (AnalisysTemplate.Exists(o => (o.Name.Equals(editedAnalisysTemplate.Name) && (!o.Id.Equals(editedAnalisysTemplate.Id))))
+                            || editedAnalisysTemplates.Values.Any(o => !ReferenceEquals(o, editedAnalisysTemplate) && editedAnalisysTemplate.Name.Equals(o.Name)))
                         {
                             MessageBox.Show(String.Format("Для нескольких шаблонов проведения анализа задано одинаковое наименование: {0}. Задайте другое наименование.", editedAnalisysTemplate.Name), "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
                             return;
