@@ -118,15 +118,21 @@ namespace MethodicConstructor.ViewModel
                     selectedValueDescription = value;
                     // An Id of 0 or less is treated as no selection; an Id missing from the
                     // collection also gives null.
+                    EnumerableValue found = null;
                     if (selectedValueDescription != null && selectedValueDescription.Id > 0)
+                    {
+                        found = enumerableValues.FirstOrDefault(o => o.Id == selectedValueDescription.Id);
+                    }
+                    if (found != null)
                     {
                         // This calls the SelectedValue setter, which copies the found value's
                         // fields back into this same description object.
-                        SelectedValue = enumerableValues.FirstOrDefault(o => o.Id == selectedValueDescription.Id);
+                        SelectedValue = found;
                     }
-                    else
+                    else if (selectedValue != null)
                     {
-                        SelectedValue = null;
+                        selectedValue = null;
+                        OnPropertyChanged<vmAvailableValue>(o => o.SelectedValue);
                     }
                     OnPropertyChanged<vmAvailableValue>(o => o.SelectedValueDescription);
                 }
