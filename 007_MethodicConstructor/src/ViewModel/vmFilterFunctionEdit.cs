@@ -268,7 +268,7 @@ namespace MethodicConstructor.ViewModel
         protected bool OnDelParametersCanExecute(IEnumerable<FilterFunctionParameter> parameters)
         {
             // The command is enabled only when the selection holds at least one parameter.
-            return record != null && parameters.GetEnumerator().MoveNext();
+            return record != null && parameters != null && parameters.GetEnumerator().MoveNext();
         }
 
         #endregion //DelParametersCommand
