@@ -7,7 +7,7 @@ namespace DataAccess.Managers
     public class ReactionMixManager
     {
         /// <summary>
-        /// Channels are removed before the mix. Errors are wrapped and not rethrown.
+        /// Channels are removed before the mix. Errors are wrapped and rethrown.
         /// </summary>
         public static void Remove(long idReactionMix)
         {
@@ -19,7 +19,7 @@ namespace DataAccess.Managers
 
             catch (Exception e)
             {
-                new CommonLib.UnknownException(e);
+                throw new CommonLib.UnknownException(e);
             }
         }
 

@@ -19,7 +19,7 @@ namespace DataAccess.Managers {
         Clear(idMatrix);
         ResultInterpretationMatrix.Delete(o => o.Id == idMatrix);
       }
-      catch (Exception ex) { CommonLib.UnknownException ex1 = new UnknownException(ex); }
+      catch (Exception ex) { throw new UnknownException(ex); }
     }
 
     /// <summary>
