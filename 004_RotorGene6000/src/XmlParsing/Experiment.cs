@@ -124,7 +124,7 @@ namespace RotorGene6000.XmlParsing
         /// </summary>
         public static Experiment LoadFrom(string filePath, string experimentType)
         {
-            using (FileStream stream = new FileStream(filePath, FileMode.Open))
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 using (StreamReader reader = new StreamReader(stream))
                 {
