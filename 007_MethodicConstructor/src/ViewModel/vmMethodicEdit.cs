@@ -1401,8 +1401,9 @@ namespace MethodicConstructor.ViewModel
 
         /// <summary>
         /// A matrix is complete when it has clause and result columns, at least one record, and
-        /// every quantitative cell with both bounds. Every discrete cell must have a value. Cells
-        /// of other types are not checked.
+        /// every quantitative cell with both bounds. Every discrete cell must have a value, and a
+        /// record loaded without a value for a column has an empty cell. Cells of other types are
+        /// not checked.
         /// </summary>
         protected string checkMatrixDataIntegrity(vmReagentMatrixEdit matrixEdit)
         {
@@ -1420,6 +1421,8 @@ namespace MethodicConstructor.ViewModel
             {
                 foreach (ResultInterpretationMatrixResultValueDescription rimrv in mmdr.RecordResValues)
                 {
+                    if (rimrv == null)
+                        return string.Format("В матрице \"{0}\" заполнены не все ячейки.", matrixEdit.Matrix.Name);
                     switch (rimrv.MatrixResultColumn.Test.TestType)
                     {
                         case E_ValueType.Numeric:
