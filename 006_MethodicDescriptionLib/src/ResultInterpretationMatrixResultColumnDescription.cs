@@ -64,7 +64,7 @@ namespace MethodicDescriptionLib
                         idReagent = null;
                     }
 
-                    // Unlike the threshold and clause classes, notifications fire on both setting
+                    // As in the threshold and clause classes, notifications fire on both setting
                     // and clearing.
                     NotifyPropertyChanged("IdReagent");
                     NotifyPropertyChanged("Reagent");
