@@ -152,6 +152,17 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Public Function ExecuteCalculate(ByVal SerieValues As SerieData, ByVal ConstValues As ConstData) As EndResultsData", calculator);
         }
 
+        [Fact]
+        public void CalculatorWithoutResultCalculationFunctionCompiles()
+        {
+            MethodicDescription m = BuildMethodic();
+            m.ResultCalculationFunction = null;
+
+            CalcFunctionCodeGenerator.GenerateCode(m, new ObservableCollection<Biomaterial> { new Biomaterial { Designation = "Blood" } }, folder);
+
+            Assert.True(typeof(ICalculator).IsAssignableFrom(Compile("Calculator")));
+        }
+
         /// <summary> A device model with a value of each kind </summary>
         private class TestDevice : DeviceModel
         {
