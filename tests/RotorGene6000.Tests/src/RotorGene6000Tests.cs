@@ -123,6 +123,17 @@ namespace RotorGene6000.Tests
             Assert.Equal(new[] { 7.5, 10.0 }, info.Points.OrderBy(o => o.Position)
                 .Select(o => (double)o.PointResults.Channels["Green"].Values["Ct"]));
             Assert.Equal(5.0, Experiment.LoadFrom(path).Analyses.Single().Threshold);
+
+            // Tube 3 with its own threshold of 2: the analysis that tube 1's group created takes it
+            // too, and tube 3 (0 0 0 0 0 1 2 ...) reaches 2 at cycle 7.
+            path = WriteRun("run2.rex");
+            points.Positions.Remove(3);
+            var points3 = new PointsIntermediateProcessingSettings { CalculationSettings = points.CalculationSettings.Replace(">5<", ">2<") };
+            points3.Positions.Add(3);
+            channel.PointsSettings.Add(points3);
+            info = model.GetProcessedRunResults(path, settings, false);
+            Assert.Equal(new[] { 7.5, 7.0 }, info.Points.OrderBy(o => o.Position)
+                .Select(o => (double)o.PointResults.Channels["Green"].Values["Ct"]));
         }
 
         [Fact]
