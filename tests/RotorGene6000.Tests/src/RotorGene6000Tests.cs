@@ -81,6 +81,15 @@ namespace RotorGene6000.Tests
             Assert.True(q.InvertSignal);
             Assert.Equal(new DateTime(2026, 3, 5, 7, 8, 9), again.FinishTime);
             Assert.Equal(exp.RawChannels[0].Readings[1].Values, again.RawChannels[0].Readings[1].Values);
+
+            // A run file without a profile, or with a profile without shared data, saves too.
+            foreach (XElement profile in new[] { null, new XElement("Profile") })
+            {
+                XDocument doc = XDocument.Load(path);
+                doc.Root.Element("Profile").ReplaceWith(profile);
+                doc.Save(path);
+                Experiment.LoadFrom(path).Save(path);
+            }
         }
 
         [Fact]
