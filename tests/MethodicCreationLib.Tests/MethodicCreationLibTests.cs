@@ -29,7 +29,7 @@ namespace MethodicCreationLib.Tests
             return methodic;
         }
 
-        /// <summary>J20: a compatibility-group row takes the mix's channels of the device model and saves their priorities.</summary>
+        /// <summary>A compatibility-group row takes the mix's channels of the device model and saves their priorities.</summary>
         [Fact]
         public void CalibrationPriorityRowSavesTheChannelsOfTheModel()
         {
@@ -51,7 +51,7 @@ namespace MethodicCreationLib.Tests
             Assert.Equal(1, Channel.SingleOrDefault(o => o.IdReactionMix == mix.Id && o.Name == "X").CalibrationPriority);
         }
 
-        /// <summary>J11/J14: a methodic with two tests, two matrices, a filter function and a print template goes to a .mca file and back into the database as a new methodic.</summary>
+        /// <summary>A methodic with two tests, two matrices, a filter function and a print template goes to a .mca file and back into the database as a new methodic.</summary>
         [Fact]
         public void ExportedMethodicIsImportedAsANewMethodic()
         {

@@ -18,7 +18,7 @@ using Xunit;
 namespace MethodicConstructor.Tests
 {
     /// <summary>
-    /// Code generation of the calculation function (J9) and of the filter function (J22) into a
+    /// Code generation of the calculation function and of the filter function into a
     /// temporary folder. The generators name their files "folder\name", as on Windows.
     /// </summary>
     public class CodeGenerationTests : IDisposable
