@@ -1,5 +1,4 @@
-// Stand-in for the vendor's XML type library that the interop names as FarEdgeLibrary.XML (and, in
-// interop.rgproject.2.cs, as TalriTixLibrary.XML through a using alias to this namespace).
+// Stand-in for the vendor's XML type library that the interop names as FarEdgeLibrary.XML.
 namespace FarEdgeLibrary
 {
     /// <summary> XML document object of the vendor software (none of its members is used here) </summary>

@@ -5,7 +5,6 @@ namespace RGProject
     using System;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
-    using TalriTixLibrary = FarEdgeLibrary;
     
     /// <summary>
     /// ComImport means this class has no managed body. Every extern member runs in the registered
@@ -159,7 +158,7 @@ namespace RGProject
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         [DispIdAttribute(1610809344)]
         [return: MarshalAsAttribute(UnmanagedType.Interface)]
-        public virtual extern TalriTixLibrary.XML BuildResource([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Path);
+        public virtual extern FarEdgeLibrary.XML BuildResource([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Path);
     }
     
     [ComImportAttribute()]
@@ -302,7 +301,7 @@ namespace RGProject
         
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         [DispIdAttribute(1610809347)]
-        public virtual extern void UseXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.Interface)] TalriTixLibrary.XML XML);
+        public virtual extern void UseXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.Interface)] FarEdgeLibrary.XML XML);
         
         /// <summary>
         /// InputToOutput and OutputToInput map values in opposite directions through the filter.
@@ -323,7 +322,7 @@ namespace RGProject
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         [DispIdAttribute(1610809351)]
         [return: MarshalAsAttribute(UnmanagedType.Interface)]
-        public virtual extern TalriTixLibrary.XML AsXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Name);
+        public virtual extern FarEdgeLibrary.XML AsXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Name);
     }
     
     [ComImportAttribute()]
@@ -372,7 +371,7 @@ namespace RGProject
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         [DispIdAttribute(1610809349)]
         [return: MarshalAsAttribute(UnmanagedType.Interface)]
-        public virtual extern TalriTixLibrary.XML AsXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Name);
+        public virtual extern FarEdgeLibrary.XML AsXML([InAttribute()] [MarshalAsAttribute(UnmanagedType.BStr)] string Name);
     }
 }
 #pragma warning restore 1591
