@@ -1,5 +1,5 @@
 -- Schema of the methodic database (MC_DB) for MariaDB/MySQL: one table per *Table class of
--- 001_DataAccess/src/Entities, with the column names of the generated code and the SQL types of
+-- DataAccess/src/Entities, with the column names of the generated code and the SQL types of
 -- the entities' properties. Keys: Id BIGINT AUTO_INCREMENT (UserMethodicGroups: IdUser, IdMethodicGroup).
 -- Safe to run again: nothing that exists is dropped.
 

@@ -27,7 +27,7 @@ using Store = DataAccess.MethodicExportImport.MethodicExportImport;
 
 namespace DataAccess.Tests
 {
-    /// <summary>The methodic jobs of 001 against the services of scripts/services.sh.</summary>
+    /// <summary>The methodic jobs of the data layer against the services of scripts/services.sh.</summary>
     public class MethodicTests
     {
         static string Marker()
