@@ -13,9 +13,8 @@ namespace CommonLib
         public static bool ShowExceptionMessages = true;
 
         public UnknownException(Exception er)
-            : base(er.Message, er)
+            : this(er.Message, er)
         {
-            if (ShowExceptionMessages && !(er is UnknownException)) vmException.ShowException(this);
         }
 
         public UnknownException(string message, Exception er) : base(message, er)

@@ -113,7 +113,7 @@ namespace RotorGene6000
 				var processedResults = new Dictionary<int, PointInfo>();
 				var groupedChannelSettings = new List<Dictionary<string, PointsIntermediateProcessingSettings>>();
 				var channelNames = new List<string>();
-				var createdAnalyses = new List<object>();
+				var createdAnalyses = new List<Quantitate>();
 				foreach (var channelSettings in runSettings.ChannelSettings)
 				{
 					channelNames.Add(channelSettings.ChannelName);
@@ -147,12 +147,10 @@ namespace RotorGene6000
 							var channelRef = originalExperiment.GetRawChannelRefByName(channelName);
 							if (channelRef != null)
 							{
-								bool isNeedToRecalculateNormalisation = false;
 								var quantitate = originalExperiment.Analyses.FirstOrDefault(
 									o => o.RawChannelRef == channelRef);
 								if (quantitate == null)
 								{
-									isNeedToRecalculateNormalisation = true;
 									// Max over nullable IDs gives null when there are no analyses,
 									// so the first new analysis gets ID 1.
 									var maxId = originalExperiment.Analyses.Max(o => o.ID);
@@ -164,10 +162,10 @@ namespace RotorGene6000
 									originalExperiment.Analyses.Add(quantitate);
 									createdAnalyses.Add(quantitate);
 								}
-								// A newly created analysis always gets the channel settings; an
-								// existing one gets them only when the caller asks for an update.
-								if (isNeedToRecalculateNormalisation || isNeedToUpdateNormalisationSettings ||
-									createdAnalyses.Contains(quantitate))
+								// An analysis created in this call, by any group, always gets the
+								// group's settings; one the file had gets them only when the caller
+								// asks for an update.
+								if (isNeedToUpdateNormalisationSettings || createdAnalyses.Contains(quantitate))
 								{
 									var settingsClone =
 										new CalculationSettings.CalculationSettings(d[channelName].CalculationSettings);
