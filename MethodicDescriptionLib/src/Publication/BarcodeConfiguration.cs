@@ -200,6 +200,9 @@ namespace MethodicDescriptionLib.Publication {
 					newbarcode = namebarcode.PadRight( bc, '0' );
 					stop = true;
 				}
+				// The index has one digit, so a tenth barcode would read back as index 1.
+				if ( barcode_index.ToString().Length > BarcodeIndxLength )
+					throw new ArgumentException( "too many barcodes" );
 				string bcode = appendStr + ( barcode_index++ ).ToString( "D" + BarcodeIndxLength ) + newbarcode;
 				yield return bcode + BarcodeControlSum10( bcode );
 			} while ( !stop );

@@ -28,6 +28,11 @@ namespace MethodicDescriptionLib.Tests
             Assert.Equal(new DateTime(2027, 3, 31), read[2].Value);
             Assert.Equal("Серия", ((string)read[3].Value).TrimEnd());
 
+            // Ten ordinals take ten barcodes of this size, one more than the one-digit index numbers: refused, not misnumbered.
+            var many = new List<BarcodeValue>(values);
+            many.InsertRange(1, Enumerable.Repeat(new BarcodeValue(2.5), 9));
+            Assert.Throws<ArgumentException>(() => new BarcodeConfiguration().GenerateBarcodesAlt(many, 13).ToList());
+
             // The name's field holds 10 UTF-8 bytes: a longer Cyrillic name is refused, not cut short.
             values[3] = new BarcodeValue("Серия7");
             Assert.Throws<ArgumentException>(() => new BarcodeConfiguration().GenerateBarcodesAlt(values, 13).ToList());
