@@ -34,8 +34,8 @@ namespace MethodicConstructor.ViewModel
           new ObservableCollection<EnumerableValue>(EnumerableValue.All().ToList());
         foreach (EnumerableValue eValue in enumerableValues)
         {
-          // Rows loaded here are marked as edited through this handler. New rows are never
-          // subscribed; OnAddExecute marks them directly.
+          // Rows loaded here are marked as edited through this handler. New rows are subscribed
+          // and marked directly by OnAddExecute.
           eValue.PropertyChanged += EnumerableValue_PropertyChanged;
         }
 
@@ -94,6 +94,7 @@ namespace MethodicConstructor.ViewModel
     {
       EnumerableValue eValue = new EnumerableValue();
       this.enumerableValues.Add(eValue);
+      eValue.PropertyChanged += EnumerableValue_PropertyChanged;
       // A new row counts as edited at once, so Save becomes available and the empty-field check
       // catches it if it is left blank.
       this.editedRecords.Add(eValue);
@@ -175,9 +176,10 @@ namespace MethodicConstructor.ViewModel
             return;
           }
         // The record's own Id is excluded, so saving an unchanged value does not count as a
-        // duplicate of itself.
+        // duplicate of itself. Pending records are compared with each other as well.
         if (EnumerableValue.Exists(o => o.Value1.Equals(editedEnumerableValue.Value1) 
-          && !o.Id.Equals(editedEnumerableValue.Id)))
+          && !o.Id.Equals(editedEnumerableValue.Id))
+          || this.editedRecords.Any(o => o != editedEnumerableValue && editedEnumerableValue.Value1.Equals(o.Value1)))
          {
               MessageBox.Show(
                 string.Format("Значения не могут совпадать: \"{0}\".", editedEnumerableValue.Value1),
