@@ -1679,6 +1679,8 @@ namespace MethodicConstructor.ViewModel
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Reset:
                     //return test to choise
+                    // A reset (Clear) carries no old items; its caller clears the choice lists itself.
+                    if (e.OldItems == null) break;
                     foreach (var x in e.OldItems)
                     {
                         TestDescription t = (TestDescription)x;
