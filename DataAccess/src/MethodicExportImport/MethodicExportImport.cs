@@ -821,6 +821,7 @@ namespace DataAccess.MethodicExportImport
             rd.Name2 = r.Name2;
             rd.Type = (E_ReagentType)r.Type;
             rd.Designation = r.Designation;
+            rd.Constraint = (E_ReagentConstraint)r.RequireConstraint;
             
             rd.ResetToNonChanged();
 
